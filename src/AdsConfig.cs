@@ -1,13 +1,13 @@
 using System;
-using JsonFx.Json;
 using UnityEngine;
 
 /// <summary>
-/// Holds the per-platform ad config URLs; the Chartboost and AdRally nested classes are not used by
-/// any field of this component.
+/// Holds the per-platform ad config URLs and the Chartboost and AdRally settings.
 /// </summary>
 public class AdsConfig : MonoBehaviour {
   public AdsConfigGenera generaConfig;
+  public AdsConfigChartboost chartboostConfig;
+  public AdsConfigAdRally adRallyConfig;
   
   /// <summary>
   /// Only declared here; nothing in this class reads it.

@@ -72,7 +72,7 @@ public class MenuState : MonoBehaviour {
 		public void OnButtonTouch(BoundingBoxButton _button) {
 			if ( _button == buttonChampionship) {
 				nextState = owner.stateTrackSelect;
-				Blackboard.Instance.raceConfig.gameMode = Blackboard.GameMode.Championship;
+				Blackboard.Instance.raceConfig.gameMode = Blackboard.GameMode.Standard;
 				// Championship races a full grid of 8 cars, time attack only the player's car; the
 				// track screen reads this game mode to decide its pages.
 				Blackboard.Instance.raceConfig.nCars = 8;
@@ -336,7 +336,7 @@ public class MenuState : MonoBehaviour {
 			pageIndexTxt.SetText( "" + (_idx+1) + "/" + (NumPages()) );
 			previousTrack.gameObject.SetActive(_idx != 0);
 			nextTrack.gameObject.SetActive(_idx != (NumPages() - 1));
-			if (Blackboard.Instance.raceConfig.gameMode == Blackboard.GameMode.Championship) {
+			if (Blackboard.Instance.raceConfig.gameMode == Blackboard.GameMode.Standard) {
 				// Championship shows six stages per page in definition order: page 1 covers stages
 				// 6 to 11. Slots past the last stage are hidden but still get their index.
 				for (int i = 0; i < 6; ++i) {
@@ -374,7 +374,7 @@ public class MenuState : MonoBehaviour {
 		}
 		
 		int NumPages() {
-			if (Blackboard.Instance.raceConfig.gameMode == Blackboard.GameMode.Championship) {
+			if (Blackboard.Instance.raceConfig.gameMode == Blackboard.GameMode.Standard) {
 				// Six per page rounded up, so 13 stages give 3 pages.
 				return Mathf.CeilToInt(Blackboard.Instance.stagesDef.stages.Count / 6.0f);
 			} else if (Blackboard.Instance.raceConfig.gameMode == Blackboard.GameMode.TimeTrial) {

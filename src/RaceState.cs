@@ -1,5 +1,4 @@
 using UnityEngine;
-using Prime31;
 using System;
 using System.Collections;
 using System.Collections.Generic;

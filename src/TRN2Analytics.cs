@@ -167,7 +167,7 @@ public class TRN2Analytics
 	}
 	
 	/// <summary>
-	/// Nothing is logged when neither a MenuState2 nor a RaceState object is found.
+	/// Nothing is logged when neither a MenuState nor a RaceState object is found.
 	/// </summary>
 	public static void LogUserExitEvent()
 	{
@@ -254,7 +254,7 @@ public class TRN2Analytics
 	static string GetCurrentGlobalState()
 	{
 		string ret = null;
-		MenuState2 stateM = UnityEngine.Object.FindObjectOfType(typeof(MenuState2)) as MenuState2;
+		MenuState stateM = UnityEngine.Object.FindObjectOfType(typeof(MenuState)) as MenuState;
 		RaceState stateR = UnityEngine.Object.FindObjectOfType(typeof(RaceState)) as RaceState;
 		
 		if (stateM != null)
@@ -262,15 +262,6 @@ public class TRN2Analytics
 			FSM.State state = stateM.gameObject.GetComponent<FSM>().GetCurrentState();
 			if (state == stateM.stateMainMenu)
 				ret = "main menu state";
-			else
-			if (state == stateM.stateWorkshopCarSelect)
-				ret = "workshop car select state";
-			else
-			if (state == stateM.stateWorkshopParts)
-				ret = "workshop parts state";
-			else
-			if (state == stateM.stateWorkshop)
-				ret = "workshop state";
 			else
 			if (state == stateM.stateOptions)
 				ret = "options state";
@@ -280,15 +271,6 @@ public class TRN2Analytics
 			else
 			if (state == stateM.stateFacebookMultiplayer)
 				ret = "facebook multiplayer state";
-			else
-			if (state == stateM.stateCareer)
-			ret = "career state";
-			else
-			if (state == stateM.stateGacha)
-			ret = "gacha state";
-			else
-			if (state == stateM.stateShareScreenshot)
-			ret = "share screenshot state";
 		}
 		else
 		if (stateR != null)

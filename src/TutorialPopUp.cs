@@ -34,6 +34,5 @@ public class TutorialPopUp : CharacterPopUpMenuOK {
 		++info.mainTutorialState;
 		Blackboard.Instance.Save ();
 		SceneLoader.LoadScene("main_menu", false, null);
-		MenuState2.jumpToMap = false;
 	}
 }
