@@ -1,6 +1,5 @@
 // Part of the Unity engine stand-in: UnityEngine.Vector2.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	public struct Vector2 {
@@ -76,7 +75,7 @@ namespace UnityEngine {
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2; }
 		public override string ToString() { return ToString("F1"); }
 		public string ToString(string _format) {
-			return "(" + x.ToString(_format, CultureInfo.InvariantCulture) + ", " + y.ToString(_format, CultureInfo.InvariantCulture) + ")";
+			return "(" + Mathf.Str(x, _format) + ", " + Mathf.Str(y, _format) + ")";
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Part of the Unity engine stand-in: UnityEngine.Vector3.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	public struct Vector3 {
@@ -92,19 +91,6 @@ namespace UnityEngine {
 			}
 			return output;
 		}
-		public static Vector3 Slerp(Vector3 _a, Vector3 _b, float _t) {
-			_t = Mathf.Clamp01(_t);
-			float ma = _a.magnitude, mb = _b.magnitude;
-			if(ma < kEpsilon || mb < kEpsilon) return Lerp(_a, _b, _t);
-			Vector3 na = _a / ma, nb = _b / mb;
-			float dot = Mathf.Clamp(Dot(na, nb), -1f, 1f);
-			Vector3 axis = Cross(na, nb);
-			if(axis.sqrMagnitude < 1E-12f) {
-				if(dot > 0f) return Lerp(_a, _b, _t);
-				axis = Cross(na, Mathf.Abs(na.x) < 0.9f ? right : up);
-			}
-			return Quaternion.AngleAxis(Mathf.Acos(dot) * Mathf.Rad2Deg * _t, axis) * na * Mathf.Lerp(ma, mb, _t);
-		}
 
 		public static Vector3 operator +(Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
 		public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
@@ -123,7 +109,7 @@ namespace UnityEngine {
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
 		public override string ToString() { return ToString("F1"); }
 		public string ToString(string _format) {
-			return "(" + x.ToString(_format, CultureInfo.InvariantCulture) + ", " + y.ToString(_format, CultureInfo.InvariantCulture) + ", " + z.ToString(_format, CultureInfo.InvariantCulture) + ")";
+			return "(" + Mathf.Str(x, _format) + ", " + Mathf.Str(y, _format) + ", " + Mathf.Str(z, _format) + ")";
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Part of the Unity engine stand-in: UnityEngine.Vector4.
 using System;
-using System.Globalization;
 
 namespace UnityEngine {
 	public struct Vector4 {
@@ -41,8 +40,7 @@ namespace UnityEngine {
 		}
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2 ^ w.GetHashCode() >> 1; }
 		public override string ToString() {
-			CultureInfo c = CultureInfo.InvariantCulture;
-			return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ", " + w.ToString("F1", c) + ")";
+			return "(" + Mathf.Str(x, "F1") + ", " + Mathf.Str(y, "F1") + ", " + Mathf.Str(z, "F1") + ", " + Mathf.Str(w, "F1") + ")";
 		}
 	}
 }

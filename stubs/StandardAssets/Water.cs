@@ -1,0 +1,8 @@
+// Stand-in for Unity's standard-assets Water script (reflective/refractive water on a mesh); it only marks the object.
+using UnityEngine;
+
+public class Water : MonoBehaviour
+{
+	public enum WaterMode { Simple, Reflective, Refractive }
+	public WaterMode waterMode = WaterMode.Refractive;
+}

@@ -1,0 +1,45 @@
+// Part of the Unity engine stand-in: UnityEngine.Bounds (an axis-aligned box).
+namespace UnityEngine {
+	public struct Bounds {
+		public Vector3 center;
+		public Vector3 extents;
+
+		public Bounds(Vector3 _center, Vector3 _size) { center = _center; extents = _size * 0.5f; }
+
+		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
+		public Vector3 min { get { return center - extents; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
+
+		public void SetMinMax(Vector3 _min, Vector3 _max) {
+			extents = (_max - _min) * 0.5f;
+			center = _min + extents;
+		}
+		public void Encapsulate(Vector3 _point) { SetMinMax(Vector3.Min(min, _point), Vector3.Max(max, _point)); }
+		public void Encapsulate(Bounds _bounds) {
+			Encapsulate(_bounds.center - _bounds.extents);
+			Encapsulate(_bounds.center + _bounds.extents);
+		}
+		public void Expand(float _amount) { extents += new Vector3(_amount, _amount, _amount) * 0.5f; }
+		public void Expand(Vector3 _amount) { extents += _amount * 0.5f; }
+		public bool Contains(Vector3 _p) {
+			Vector3 lo = min, hi = max;
+			return _p.x >= lo.x && _p.y >= lo.y && _p.z >= lo.z && _p.x <= hi.x && _p.y <= hi.y && _p.z <= hi.z;
+		}
+		public bool Intersects(Bounds _b) {
+			Vector3 lo = min, hi = max, blo = _b.min, bhi = _b.max;
+			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
+		}
+		public float SqrDistance(Vector3 _p) { return (ClosestPoint(_p) - _p).sqrMagnitude; }
+		public Vector3 ClosestPoint(Vector3 _p) { return Vector3.Max(min, Vector3.Min(max, _p)); }
+
+		public static bool operator ==(Bounds _a, Bounds _b) { return _a.center == _b.center && _a.extents == _b.extents; }
+		public static bool operator !=(Bounds _a, Bounds _b) { return !(_a == _b); }
+		public override bool Equals(object _other) {
+			if(!(_other is Bounds)) return false;
+			Bounds b = (Bounds)_other;
+			return center.Equals(b.center) && extents.Equals(b.extents);
+		}
+		public override int GetHashCode() { return center.GetHashCode() ^ extents.GetHashCode() << 2; }
+		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
+	}
+}

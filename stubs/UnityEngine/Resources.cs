@@ -1,0 +1,26 @@
+// Part of the Unity engine stand-in: Resources, answering Load with what the host registered.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class Resources
+	{
+		static readonly Dictionary<string, Object> s_assets = new Dictionary<string, Object>();
+
+		public static void Register(string _path, Object _asset) { s_assets[_path] = _asset; }
+		public static Object Load(string _path)
+		{
+			Object o;
+			return s_assets.TryGetValue(_path, out o) && o ? o : null;
+		}
+		public static Object Load(string _path, Type _type)
+		{
+			Object o = Load(_path);
+			return o != null && _type.IsInstanceOfType(o) ? o : null;
+		}
+		public static T Load<T>(string _path) where T : Object { return (T)Load(_path, typeof(T)); }
+
+		internal static void Clear() { s_assets.Clear(); }
+	}
+}
