@@ -3,4 +3,5 @@ const { ParseServer } = require('parse-server');
 const PushAdapter = require('../stubs/ParsePush/PushAdapter.js');
 const config = require('./config.json');
 config.push = { adapter: new PushAdapter() };
+config.cloud = __dirname + '/cloud/main.js';
 ParseServer.startApp(config);

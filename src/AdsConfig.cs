@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class AdsConfig : MonoBehaviour {
   public AdsConfigGenera generaConfig;
-  public AdsConfigChartboost chartboostConfig;
-  public AdsConfigAdRally adRallyConfig;
+  public AdsConfigChartboost chartboostConfig = new AdsConfigChartboost();
+  public AdsConfigAdRally adRallyConfig = new AdsConfigAdRally();
   
   /// <summary>
   /// Only declared here; nothing in this class reads it.

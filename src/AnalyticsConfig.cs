@@ -9,4 +9,16 @@ public class AnalyticsConfig : MonoBehaviour
 	public GameObject FuseApiPrefab;
 	public string GameAnalyticsKey = "ga-game-key";
 	public string GameAnalyticsSecret = "ga-secret-key";
+	
+	/// <summary>
+	/// The FuseAPI prefab in its plainest form when the scene gives none.
+	/// </summary>
+	void Awake()
+	{
+		if(FuseApiPrefab == null)
+		{
+			FuseApiPrefab = new GameObject("FuseAPI", typeof(FuseAPI));
+			FuseApiPrefab.SetActive(false);
+		}
+	}
 }

@@ -134,11 +134,11 @@ public class Circuit : MonoBehaviour
 		return points.Length;
 	}
 	
-	public Vector3 GetPoint(int _idx) { return points[Idx(_idx)]; }
-	public Vector3 GetDir(int _idx) { return dirs[Idx(_idx)]; }
-	public Vector3 GetNormal(int _idx) { return normals[Idx(_idx)]; }
-	public Vector3 GetCotg(int _idx) { return cotgs[Idx(_idx)]; }
-	public float GetLength(int _idx) { return lengths[Idx(_idx)]; }
+	public Vector3 GetPoint(int _idx) { int i = Idx(_idx); return points[i]; }
+	public Vector3 GetDir(int _idx) { int i = Idx(_idx); return dirs[i]; }
+	public Vector3 GetNormal(int _idx) { int i = Idx(_idx); return normals[i]; }
+	public Vector3 GetCotg(int _idx) { int i = Idx(_idx); return cotgs[i]; }
+	public float GetLength(int _idx) { int i = Idx(_idx); return lengths[i]; }
 	public float GetTotalLength() { Build(); return totalLength; }
 	
 	/// <summary>

@@ -9,6 +9,8 @@ using UnityEngine;
 /// </summary>
 public abstract class IFacebook 
 {
+	public static string graphURL = "https://graph.facebook.com/v2.0";
+
 	public delegate void OnLoginSuccess(FriendData _loggedInUser);
 	public delegate void OnReauthSuccess();
 	public delegate void OnUserRetrieved(FriendData _friends);
@@ -43,7 +45,7 @@ public abstract class IFacebook
 	{
 		// Requires a valid token from GetAccessToken; the token is put into the query string as it
 		// is.
-		HTTP.Request request = new HTTP.Request("GET", "https://graph.facebook.com/v2.0/me/friends?access_token="+ GetAccessToken()+"&fields=picture,name,installed");
+		HTTP.Request request = new HTTP.Request("GET", graphURL + "/me/friends?access_token="+ GetAccessToken()+"&fields=picture,name,installed");
 		HTTPRequest.DoRequest(request,
 		delegate(HTTP.Request r1)
 		{
@@ -69,7 +71,7 @@ public abstract class IFacebook
 	public void RetrieveUserInfo(string _facebookId, OnUserRetrieved _onUserRetrieved, OnFacebookError _onRequestFailed)
 	{
 		// The fields list has a space before "installed".
-		HTTP.Request request = new HTTP.Request("GET", "https://graph.facebook.com/v2.0/" + _facebookId + "?access_token=" + GetAccessToken()+"&fields=picture,name, installed");
+		HTTP.Request request = new HTTP.Request("GET", graphURL + "/" + _facebookId + "?access_token=" + GetAccessToken()+"&fields=picture,name, installed");
 		HTTPRequest.DoRequest(request,
 		delegate(HTTP.Request r)
 		{
@@ -85,7 +87,7 @@ public abstract class IFacebook
 	
 	public void RetrieveLoggedUserInfo(OnUserRetrieved _onUserRetrieved, OnFacebookError _onRequestFailed)
 	{
-    HTTP.Request request = new HTTP.Request("GET", "https://graph.facebook.com/v2.0/me?access_token=" + GetAccessToken()+"&fields=picture,name,installed");
+    HTTP.Request request = new HTTP.Request("GET", graphURL + "/me?access_token=" + GetAccessToken()+"&fields=picture,name,installed");
 		HTTPRequest.DoRequest(request,
 		delegate(HTTP.Request r)
 		{

@@ -62,8 +62,8 @@ public class LapCounter : MonoBehaviour {
 		// zero-based.
 		data.Sort((TargetData l1, TargetData l2) => l2.GetDistance().CompareTo(l1.GetDistance()));
 		for (int i = 0; i < data.Count; ++i) {
-			if (i != data[i].position && onPositionChanged != null) {
-				onPositionChanged(data[i], i);
+			if (i != data[i].position) {
+				if (onPositionChanged != null) onPositionChanged(data[i], i);
 				data[i].position = i;
 			}
 		}

@@ -891,6 +891,27 @@ public class MenuState : MonoBehaviour {
 		
 		public void RefreshFriendsList()
 		{
+			BravoFacebookManager.RetrieveFriends((_friends) =>
+			{
+				UnsubscribeFromMenuItems();
+				scrollList.Clear();
+				foreach(IFacebook.FriendData friend in _friends)
+				{
+					MultiplayerMenu item = ((GameObject)(GameObject.Instantiate(multiplayerItemPrefab))).GetComponent<MultiplayerMenu>();
+					Match m = GetMatchWithOpponent(friend);
+					if(m != null)
+					{
+						item.Set(m);
+					}
+					else
+					{
+						item.Set(friend);
+					}
+					item.playButton.onTouch += OnButtonTouch;
+					scrollList.AddItem(item.transform);
+				}
+			},
+			(_error) => OnRequestFailed(_error));
 		}
 		private void UnsubscribeFromMenuItems()
 		{

@@ -166,24 +166,58 @@ public static class TRN2Utils
 	//------------------------------------------------------------------------/
 	// Race cars (issues 11 and 12)
 	//------------------------------------------------------------------------/
+	public const string carPath = "Cars/Car";
+	static readonly Color[] carColors = { Color.red, Color.blue, Color.green, Color.yellow };
+
+	/// <summary>
+	/// A car with a chosen look (body, wheels and color choices); the stats are set with SetupCar.
+	/// </summary>
 	public static GameObject CreateCar(Blackboard.ScenarioType _scenarioType, int _body, int _wheels, int _color)
 	{
-		throw new NotImplementedException("TRN2Utils.CreateCar belongs to the race issue");
+		Dictionary<string, int> carData = new Dictionary<string, int>();
+		carData["body"] = _body;
+		carData["wheels"] = _wheels;
+		carData["color"] = _color;
+		return CreateCar(_scenarioType, carData, true);
 	}
 
+	/// <summary>
+	/// A car from its parts (VehicleSpecs field names to levels or choices). Only the color has art
+	/// here: it paints the body's renderers.
+	/// </summary>
 	public static GameObject CreateCar(Blackboard.ScenarioType _scenarioType, Dictionary<string, int> _carData, bool _cpu)
 	{
-		throw new NotImplementedException("TRN2Utils.CreateCar belongs to the race issue");
+		GameObject car = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(carPath));
+		int color;
+		if(_carData != null && _carData.TryGetValue("color", out color))
+		{
+			foreach(Renderer r in car.GetComponentsInChildren<Renderer>())
+			{
+				r.material.color = carColors[Mathf.Abs(color) % carColors.Length];
+			}
+		}
+		return car;
 	}
 
 	public static GameObject CreateSavedCar(Blackboard.ScenarioType _scenarioType)
 	{
-		throw new NotImplementedException("TRN2Utils.CreateSavedCar belongs to the race issue");
+		return CreateCar(_scenarioType, Blackboard.Instance.saveGame.selectedPart.GetParts(_scenarioType), false);
 	}
 
+	/// <summary>
+	/// Tunes a car to stat levels (0..10): top speed, push and the wheels' sideways grip.
+	/// </summary>
 	public static void SetupCar(IVehicle _vehicle, Blackboard.ScenarioType _scenarioType, float _speed, float _accel, float _stiffness)
 	{
-		throw new NotImplementedException("TRN2Utils.SetupCar belongs to the race issue");
+		SimpleCar car = _vehicle as SimpleCar;
+		if(car == null)
+		{
+			return;
+		}
+		car.topSpeed = 15.0f + _speed;
+		car.pushForce = 60.0f + _accel * 8.0f;
+		car.setFrontStiffness(0.5f + _stiffness * 0.1f);
+		car.setRearStiffness(0.5f + _stiffness * 0.1f);
 	}
 
 	/// <summary>
@@ -207,9 +241,12 @@ public static class TRN2Utils
 		return specs;
 	}
 
+	/// <summary>
+	/// The time trial ghost file of the loaded scene's circuit.
+	/// </summary>
 	public static string GetGhostPath()
 	{
-		throw new NotImplementedException("TRN2Utils.GetGhostPath belongs to the time trial issue");
+		return System.IO.Path.Combine(Application.persistentDataPath, "ghost_" + Application.loadedLevelName + "_" + Blackboard.Instance.raceConfig.circuitIdx + ".bytes");
 	}
 
 	//------------------------------------------------------------------------/
@@ -235,13 +272,54 @@ public static class TRN2Utils
 		return 1 - GetAssynchPlayerIdx();
 	}
 
+	/// <summary>
+	/// Goes on with the current match: back to the multiplayer screen while the opponent plays, else the
+	/// race the opponent recorded, or a random stage to record a new one.
+	/// </summary>
 	public static void LoadNextAssynchMultiplayerScene()
 	{
-		throw new NotImplementedException("TRN2Utils.LoadNextAssynchMultiplayerScene belongs to the multiplayer issue");
+		Match match = Blackboard.Instance.assynchMatchInfo.match;
+		if(match.RaceState == Match.MatchState.AwaitingTurn)
+		{
+			MenuState.jumpToMultiplayer = true;
+			SceneLoader.LoadScene("main_menu", false);
+			return;
+		}
+		List<StagesDef.Stage> stages = Blackboard.Instance.stagesDef.stages;
+		StagesDef.Stage stage = stages[UnityEngine.Random.Range(0, stages.Count)];
+		Blackboard.RaceConfig config = Blackboard.Instance.raceConfig;
+		string scene = Blackboard.trackPaths[stage.scene];
+		config.circuitIdx = stage.circuitIdx;
+		if(match.RaceState != Match.MatchState.RecordingRaceForOpponent)
+		{
+			scene = match.solvedRace.scenario;
+			config.circuitIdx = match.solvedRace.circuitIdx;
+			stage = stages.Find(s => Blackboard.trackPaths[s.scene] == scene && s.circuitIdx == config.circuitIdx) ?? stage;
+		}
+		config.gameMode = Blackboard.GameMode.VsAsynch;
+		config.nCars = 1;
+		config.nLaps = stage.nLaps;
+		config.CPUCars = Blackboard.RaceConfig.CreateCPUCars(0);
+		config.careerSettings = new Blackboard.RaceConfig.CareerSettings();
+		SceneLoader.LoadScene(scene, false);
 	}
 
+	/// <summary>
+	/// Downloads a picture onto the image's material; a failed download leaves it as it was.
+	/// </summary>
 	public static IEnumerator LoadImage(string _url, GameObject _image)
 	{
-		throw new NotImplementedException("TRN2Utils.LoadImage belongs to the multiplayer issue");
+		HTTP.Request request = new HTTP.Request("GET", _url);
+		request.Send();
+		while(!request.isDone)
+		{
+			yield return null;
+		}
+		if(_image != null && _image.renderer != null && request.response != null && request.response.status == 200)
+		{
+			Texture2D texture = new Texture2D(2, 2);
+			texture.LoadImage(request.response.Bytes);
+			_image.renderer.material.mainTexture = texture;
+		}
 	}
 }

@@ -130,6 +130,7 @@ public static class RaceViews
 		Rigidbody body = root.AddComponent<Rigidbody>();
 		body.mass = 100.0f;
 		root.AddComponent<BoxCollider>();
+		Child<MeshRenderer>(root, "Body");
 		SimpleCar car = root.AddComponent<SimpleCar>();
 		car.CM = Child(root, "CM").transform;
 		car.CM.localPosition = new Vector3(0, -0.2f, 0);
