@@ -242,8 +242,9 @@ public class ParseCalls
 	{
 		JObject body = JObject.FromObject(_match);
 		body.Remove("objectId");
-		if(_pending)
+		if(_pending || _match.pendingId == null)
 		{
+			// No column is made for a null field.
 			body.Remove("pendingId");
 		}
 		for(int i = 0; i < 2; i++)

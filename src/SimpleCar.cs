@@ -251,9 +251,8 @@ public class SimpleCar : IVehicle {
             else {
                 Vector3 _forward = GetComponent<CarIA>().GetBestDir();
 
-                // Sets y to the car's height on a direction vector, which shifts the guide
-                // direction by that amount.
-                _forward.y = transform.position.y;
+                // Flattens the AI's direction onto the horizontal plane.
+                _forward.y = 0;
 
                 // Limits the requested turn to within MAX_WHEEL_AXIS degrees of the AI's best
                 // direction.

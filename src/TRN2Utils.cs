@@ -131,6 +131,7 @@ public static class TRN2Utils
 		Blackboard.RaceConfig config = Blackboard.Instance.raceConfig;
 		config.circuitIdx = stage.circuitIdx;
 		config.nLaps = stage.nLaps;
+		config.CPUCars = Blackboard.RaceConfig.CreateCPUCars(config.nCars - 1);
 		config.careerSettings.tier = stage.tier;
 		config.careerSettings.raceIdx = stage.raceIdx;
 		config.careerSettings.tierItem = TierNode.ItemType.Race;

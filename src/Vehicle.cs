@@ -238,7 +238,8 @@ public class Vehicle : IVehicle
 			ambientalSoundSource = null;
 		}
 
-		if (engineSoundSource != null && engineSoundSource.isPlaying) {
+		// Only a still looping engine sound is stopped, so the turn-off clip played above goes on.
+		if (engineSoundSource != null && engineSoundSource.loop) {
 			engineSoundSource.loop = false;
 			engineSoundSource.Stop();
 		}

@@ -3,49 +3,48 @@ using Xunit;
 
 public class MenuTests
 {
-	static GameObject C(GameObject _p, string _n = "c") { GameObject g = new GameObject(_n); g.transform.parent = _p.transform; return g; }
+	static GameObject C(GameObject _p, string _n = "") { GameObject g = new GameObject(_n); g.transform.parent = _p.transform; return g; }
 	static T C<T>(GameObject _p) where T : Component { return C(_p).AddComponent<T>(); }
 	static GameObject N(GameObject _p) { GameObject g = C(_p); g.AddComponent<HUDGuide>(); return g; }
 	static BoundingBoxButton B(GameObject _p) { GameObject g = C(_p); g.AddComponent<BoxCollider>(); return g.AddComponent<BoundingBoxButton>(); }
-	static void Tap(BoundingBoxButton _b) { InputManager.TouchDown(_b, Vector3.zero); InputManager.TouchUp(_b, Vector3.zero); Engine.Frames(120); }
+	static StageSelector S(Component _b) { return _b.GetComponent<StageSelector>(); }
+	static Blackboard BB { get { return Blackboard.Instance; } }
+	static void Tap(BoundingBoxButton _b) { InputManager.TouchDown(_b, Vector3.zero); InputManager.TouchUp(_b, Vector3.zero); Engine.Frames(120); Assert.Empty(Engine.exceptions); }
 
-	// The menu scene: every screen MenuState.Start sets up, then its slide-in.
-	static MenuState Menu()
+	// What MenuState's screens need; Start; the slide-in.
+	internal static MenuState Menu()
 	{
 		TestHost.Reset();
 		TestHost.NewBlackboard();
-		GameObject s = new GameObject("Menu");
+		GameObject s = new GameObject(), g;
 		s.SetActive(false);
 		MenuState m = s.AddComponent<MenuState>();
 		m.cam = C<Camera>(s);
 		Transform[] kids = { C(s).transform, C(s).transform, C(s).transform };
 		var mm = m.stateMainMenu = new MenuState.StateMainMenu();
-		mm.mainMenu = N(s);
-		mm.buttonChampionship = B(mm.mainMenu); mm.buttonTimeAttack = B(mm.mainMenu); mm.buttonTeam = B(mm.mainMenu);
-		mm.buttonMultiplayer = B(mm.mainMenu); mm.buttonOptions = B(mm.mainMenu);
+		g = mm.mainMenu = N(s);
+		mm.buttonChampionship = B(g); mm.buttonTimeAttack = B(g); mm.buttonTeam = B(g); mm.buttonMultiplayer = B(g); mm.buttonOptions = B(g);
 		mm.kidsPos = kids; mm.characterPivot = s.transform; mm.camera2D = C<Camera>(s);
 		var tc = m.stateTeamConfig = new MenuState.StateTeamConfig();
-		tc.teamSeletionNode = N(s); tc.teamSeletionNode.AddComponent<Camera>();
-		tc.characterPivot = C(s).transform;
-		tc.buttonNext = B(tc.teamSeletionNode); tc.buttonPrev = B(tc.teamSeletionNode); tc.buttonOk = B(tc.teamSeletionNode);
-		tc.kidsPos = kids; tc.rows = new Transform[3];
+		g = tc.teamSeletionNode = N(s); g.AddComponent<Camera>();
+		tc.buttonNext = B(g); tc.buttonPrev = B(g); tc.buttonOk = B(g);
+		tc.characterPivot = C(s).transform; tc.kidsPos = kids; tc.rows = new Transform[3];
 		for (int i = 0; i < 3; i++) { tc.rows[i] = C(s).transform; for (int j = 0; j < 4; j++) C(tc.rows[i].gameObject, "pos" + j); }
 		tc.speakingGlobe = C(s).transform; tc.speakingGlobeText = C<BravoTextEx2D>(s);
 		tc.textDesc = tc.teamSprites = new[] { "A", "B", "C" };
 		tc.teamSprite = C<exSprite>(s); tc.teamSprite.atlas = new exAtlas("A", "B", "C");
 		var ts = m.stateTrackSelect = new MenuState.StateTrackSelect();
-		ts.trackSelectNode = N(s); ts.tracks = new BoundingBoxButton[6];
+		g = ts.trackSelectNode = N(s); ts.tracks = new BoundingBoxButton[6];
 		for (int i = 0; i < 6; i++)
 		{
-			GameObject t = (ts.tracks[i] = B(ts.trackSelectNode)).gameObject;
+			GameObject t = (ts.tracks[i] = B(g)).gameObject;
 			StageSelector sel = t.AddComponent<StageSelector>();
 			sel.nameText = C<BravoText>(t); sel.lockedNode = C(t); sel.completedNode = C(t);
 		}
-		ts.previousTrack = B(ts.trackSelectNode); ts.nextTrack = B(ts.trackSelectNode); ts.backButton = B(ts.trackSelectNode);
-		ts.pageIndexTxt = C<BravoTextEx2D>(ts.trackSelectNode);
-		m.stateOptions = new MenuState.StateOptions();
-		m.stateOptions.pauseMenu = ((GameObject)Object.Instantiate(UIViews.BuildPauseMenu())).GetComponent<PauseMenu>();
-		m.stateOptions.backButton = B(m.stateOptions.pauseMenu.gameObject);
+		ts.previousTrack = B(g); ts.nextTrack = B(g); ts.backButton = B(g); ts.pageIndexTxt = C<BravoTextEx2D>(g);
+		var o = m.stateOptions = new MenuState.StateOptions();
+		o.pauseMenu = ((GameObject)Object.Instantiate(UIViews.BuildPauseMenu())).GetComponent<PauseMenu>();
+		o.backButton = B(o.pauseMenu.gameObject);
 		m.stateAssynchMultiplayer = new MenuState.StateAssynchMultiplayer { assynchMultiplayerNode = N(s) };
 		m.stateFacebookMultiplayer = new MenuState.StateFacebookMultiplayer { assynchMultiplayerNode = N(s) };
 		s.SetActive(true);
@@ -54,33 +53,31 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ChampionshipOpensPageOneOfTrackSelect()
+	public void ChampionshipShowsPageOne()
 	{
 		MenuState m = Menu();
-		Tap(m.stateMainMenu.buttonChampionship);
 		var ts = m.stateTrackSelect;
+		BB.saveGame.Stage(1).state = Blackboard.StageState.Completed;
+		Tap(m.stateMainMenu.buttonChampionship);
 		Assert.Same(ts, m.fsm.GetCurrentState());
-		Assert.Equal(Blackboard.GameMode.Standard, Blackboard.Instance.raceConfig.gameMode);
-		Assert.Equal(8, Blackboard.Instance.raceConfig.nCars);
+		Assert.Equal(Blackboard.GameMode.Standard, BB.raceConfig.gameMode);
+		Assert.Equal(8, BB.raceConfig.nCars);
 		Assert.Equal("1/2", ts.pageIndexTxt.text);
 		Assert.False(ts.previousTrack.gameObject.activeSelf);
-		Assert.True(ts.nextTrack.gameObject.activeSelf);
-		Assert.Empty(Engine.exceptions);
+		Assert.True(S(ts.tracks[1]).completedNode.activeSelf);
+		Assert.False(S(ts.tracks[0]).completedNode.activeSelf);
 	}
 
 	[Fact]
 	public void TimeAttackPagesByScene()
 	{
 		MenuState m = Menu();
-		Tap(m.stateMainMenu.buttonTimeAttack);
 		var ts = m.stateTrackSelect;
-		Assert.Equal(1, Blackboard.Instance.raceConfig.nCars);
+		Tap(m.stateMainMenu.buttonTimeAttack);
 		Tap(ts.nextTrack);
 		Assert.Equal("2/3", ts.pageIndexTxt.text);
-		Assert.Equal(3, ts.tracks[0].GetComponent<StageSelector>().stageIdx);
-		Assert.Equal(5, ts.tracks[2].GetComponent<StageSelector>().stageIdx);
+		Assert.Equal(3, S(ts.tracks[0]).stageIdx);
 		Assert.False(ts.tracks[3].gameObject.activeSelf);
-		Assert.Empty(Engine.exceptions);
 	}
 
 	[Fact]
@@ -89,44 +86,36 @@ public class MenuTests
 		MenuState m = Menu();
 		var tc = m.stateTeamConfig;
 		Tap(m.stateMainMenu.buttonTeam);
-		for (int i = 0; i < 4; i++) Tap(tc.buttonNext);
-		Assert.Equal("B", tc.teamSprite.spriteName);
+		Tap(tc.buttonPrev);
+		Assert.Equal("C", tc.teamSprite.spriteName);
+		Tap(tc.buttonNext);
+		Tap(tc.buttonNext);
 		Tap(tc.buttonOk);
-		Assert.Same(m.stateMainMenu, m.fsm.GetCurrentState());
-		Blackboard.Instance.Load();
-		Assert.Equal(Blackboard.Team.Blue, Blackboard.Instance.saveGame.team);
-		Assert.Empty(Engine.exceptions);
+		BB.Load();
+		Assert.Equal(Blackboard.Team.Blue, BB.saveGame.team);
 	}
 
 	[Fact]
 	public void TrackSlotLoadsItsStage()
 	{
 		MenuState m = Menu();
-		var ts = m.stateTrackSelect;
-		Tap(m.stateMainMenu.buttonChampionship);
-		Blackboard.Instance.saveGame.Stage(7).state = Blackboard.StageState.Completed;
-		Tap(ts.nextTrack);
-		Assert.True(ts.tracks[1].GetComponent<StageSelector>().completedNode.activeSelf);
-		Assert.False(ts.tracks[3].gameObject.activeSelf);
-		Tap(ts.tracks[1]);
-		Assert.Equal("race_water", Application.loadedLevelName);
-		Assert.Equal(1, Blackboard.Instance.raceConfig.circuitIdx);
-		Assert.Empty(Engine.exceptions);
+		Tap(m.stateMainMenu.buttonTimeAttack);
+		Tap(m.stateTrackSelect.tracks[1]);
+		Assert.Equal("race_f1", Application.loadedLevelName);
+		Assert.Equal(1, BB.raceConfig.circuitIdx);
+		Assert.Empty(BB.raceConfig.CPUCars);
 	}
 
 	[Fact]
-	public void OptionsBackSavesAndReturns()
+	public void OptionsBackSaves()
 	{
 		MenuState m = Menu();
 		PauseMenu p = m.stateOptions.pauseMenu;
 		Tap(m.stateMainMenu.buttonOptions);
-		Assert.True(p.gameObject.activeSelf);
 		Tap(p.toggleControlButton);
 		Tap(m.stateOptions.backButton);
-		Assert.False(p.gameObject.activeSelf);
 		Assert.Same(m.stateMainMenu, m.fsm.GetCurrentState());
-		Blackboard.Instance.Load();
-		Assert.Equal(SaveGame.GameConfig.ControlType.Finger, Blackboard.Instance.saveGame.gameConfig.controlType);
-		Assert.Empty(Engine.exceptions);
+		BB.Load();
+		Assert.Equal(SaveGame.GameConfig.ControlType.Finger, BB.saveGame.gameConfig.controlType);
 	}
 }

@@ -12,12 +12,15 @@ public class PopUpTests
 	}
 
 	[Fact]
-	public void PopUpTestShowsByPriorityAndHoldsLowOnesUntilTheMinimumDrops()
+	public void PopUpTestShowsByPriorityThenArrivalAndHoldsLowOnesUntilTheMinimumDrops()
 	{
 		TestHost.Reset();
 		new GameObject("test").AddComponent<PopUpTest>();
+		Engine.Frame();
+		TRN2Utils.ShowInfoPopUp("A", () => {});
+		TRN2Utils.ShowInfoPopUp("B", () => {});
 		List<string> seen = new List<string>();
-		for(int i = 0; i < 6; i++)
+		for(int i = 0; i < 8; i++)
 		{
 			Engine.Frames(60);
 			CharacterPopUp p = TRN2PopUpManager.Instance.Current as CharacterPopUp;
@@ -25,7 +28,7 @@ public class PopUpTests
 			seen.Add(p.text.text);
 			Tap(((CharacterPopUpMenuOK)p.menu).okButton);
 		}
-		Assert.Equal(new[] { "Hey 1", "Hey 5", "Hey 2", "Hey 3", "Hey 4" }, seen);
+		Assert.Equal(new[] { "Hey 1", "Hey 5", "Hey 2", "Hey 3", "Hey 4", "A", "B" }, seen);
 		Assert.Empty(Engine.exceptions);
 	}
 

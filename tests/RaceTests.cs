@@ -19,12 +19,12 @@ static class RaceScene
 	}
 
 	/// <summary>Blackboard, a round circuit of 8 control points and RaceState with its prefabs.</summary>
-	public static RaceState NewRace(int _cpuCars, int _laps, Blackboard.GameMode _mode = Blackboard.GameMode.Standard)
+	public static RaceState NewRace(int _cpuCars, int _laps, Action<Blackboard> _setup = null)
 	{
 		Blackboard board = TestHost.NewBlackboard();
 		board.raceConfig.CPUCars = Blackboard.RaceConfig.CreateCPUCars(_cpuCars);
 		board.raceConfig.nLaps = _laps;
-		board.raceConfig.gameMode = _mode;
+		if(_setup != null) _setup(board);
 		CircuitConf conf = new GameObject("CircuitConf").AddComponent<CircuitConf>();
 		conf.circuit = NewCircuit();
 		RaceState race = new GameObject("RaceState").AddComponent<RaceState>();
@@ -54,7 +54,8 @@ static class RaceScene
 			foreach(LapCounter.TargetData d in _race.lapCounter.data.ToArray())
 			{
 				Transform t = d.target;
-				if(t.rigidbody.isKinematic) continue;
+				GhostPlayer ghost = t.GetComponent<GhostPlayer>();
+				if(t.rigidbody.isKinematic || ghost != null && !ghost.done) continue;
 				Vector2 s;
 				if(!along.TryGetValue(t, out s))
 				{
@@ -205,7 +206,7 @@ public class RaceTests
 		Assert.Empty(Engine.exceptions);
 	}
 
-	static void Tap(BoundingBoxButton _button)
+	public static void Tap(BoundingBoxButton _button)
 	{
 		InputManager.TouchDown(_button, Vector3.zero);
 		Engine.Frame();

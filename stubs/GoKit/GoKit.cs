@@ -57,8 +57,6 @@ public class Go : MonoBehaviour
 
 	public static bool removeTween(AbstractGoTween _tween) { return s_tweens.Remove(_tween); }
 
-	public static List<AbstractGoTween> tweens { get { return new List<AbstractGoTween>(s_tweens); } }
-
 	void Update()
 	{
 		Run(GoUpdateType.Update, Time.deltaTime);
@@ -137,19 +135,8 @@ public class GoTweenConfig
 	public GoTweenConfig localPosition(Vector3 _end, bool _isRelative = false) { return Prop("localPosition", _end, _isRelative); }
 	public GoTweenConfig eulerAngles(Vector3 _end, bool _isRelative = false) { return Prop("eulerAngles", _end, _isRelative); }
 	public GoTweenConfig localEulerAngles(Vector3 _end, bool _isRelative = false) { return Prop("localEulerAngles", _end, _isRelative); }
-	public GoTweenConfig rotation(Vector3 _endEulers, bool _isRelative = false) { return eulerAngles(_endEulers, _isRelative); }
-	public GoTweenConfig localRotation(Vector3 _endEulers, bool _isRelative = false) { return localEulerAngles(_endEulers, _isRelative); }
-	public GoTweenConfig floatProp(string _name, float _end, bool _isRelative = false) { return Prop(_name, _end, _isRelative); }
-	public GoTweenConfig vector2Prop(string _name, Vector2 _end, bool _isRelative = false) { return Prop(_name, _end, _isRelative); }
-	public GoTweenConfig vector3Prop(string _name, Vector3 _end, bool _isRelative = false) { return Prop(_name, _end, _isRelative); }
-	public GoTweenConfig colorProp(string _name, Color _end, bool _isRelative = false) { return Prop(_name, _end, _isRelative); }
 
 	public GoTweenConfig setEaseType(GoEaseType _easeType) { easeType = _easeType; return this; }
-	public GoTweenConfig setDelay(float _seconds) { delay = _seconds; return this; }
-	public GoTweenConfig setIterations(int _iterations, GoLoopType _loopType = GoLoopType.RestartFromBeginning) { iterations = _iterations; loopType = _loopType; return this; }
-	public GoTweenConfig setUpdateType(GoUpdateType _updateType) { propertyUpdateType = _updateType; return this; }
-	public GoTweenConfig startPaused() { isPaused = true; return this; }
-	public GoTweenConfig onBegin(Action<AbstractGoTween> _handler) { onBeginHandler = _handler; return this; }
 	public GoTweenConfig onComplete(Action<AbstractGoTween> _handler) { onCompleteHandler = _handler; return this; }
 }
 
@@ -216,7 +203,6 @@ public abstract class AbstractGoTween
 	internal bool begun;
 	int iteration = -1;
 
-	public AbstractGoTween setOnBeginHandler(Action<AbstractGoTween> _handler) { onBeginHandler = _handler; return this; }
 	public AbstractGoTween setOnCompleteHandler(Action<AbstractGoTween> _handler) { onCompleteHandler = _handler; return this; }
 
 	public void play()
@@ -227,8 +213,6 @@ public abstract class AbstractGoTween
 		Go.addTween(this);
 	}
 
-	public void pause() { if (state == GoTweenState.Running) state = GoTweenState.Paused; }
-
 	public void restart(bool _skipDelay = true)
 	{
 		if (state == GoTweenState.Destroyed) return;
@@ -237,23 +221,6 @@ public abstract class AbstractGoTween
 		totalElapsedTime = _skipDelay ? 0f : -delay;
 		state = GoTweenState.Running;
 		Go.addTween(this);
-	}
-
-	public void reverse() { isReversed = !isReversed; }
-	public void rewind() { state = GoTweenState.Paused; goTo(0f); }
-	public void goTo(float _time)
-	{
-		if (!begun) Begin();
-		totalElapsedTime = Math.Max(0f, Math.Min(_time, totalDuration));
-		ApplyTotal(totalElapsedTime);
-	}
-
-	public void complete()
-	{
-		if (state == GoTweenState.Destroyed || float.IsInfinity(totalDuration)) return;
-		goTo(isReversed ? 0f : totalDuration);
-		Finish();
-		if (autoRemoveOnComplete) Go.removeTween(this);
 	}
 
 	public void destroy() { state = GoTweenState.Destroyed; Go.removeTween(this); }
@@ -344,8 +311,7 @@ public class GoTween : AbstractGoTween
 	}
 }
 
-// Tweens placed on a timeline; each child begins (taking its start values) when the timeline reaches it and raises
-// its own complete handler when the timeline passes its end.
+// Tweens on a timeline; each child starts when the timeline reaches it and completes when it passes its end.
 public abstract class AbstractGoTweenCollection : AbstractGoTween
 {
 	internal class Item { public float start; public AbstractGoTween tween; public bool done; }
@@ -392,7 +358,6 @@ public abstract class AbstractGoTweenCollection : AbstractGoTween
 public class GoTweenChain : AbstractGoTweenCollection
 {
 	public GoTweenChain append(AbstractGoTween _tween) { Add(duration, _tween); return this; }
-	public GoTweenChain appendDelay(float _seconds) { duration += _seconds; return this; }
 }
 
 public class GoTweenFlow : AbstractGoTweenCollection

@@ -3,6 +3,4 @@ using UnityEngine;
 
 public class Water : MonoBehaviour
 {
-	public enum WaterMode { Simple, Reflective, Refractive }
-	public WaterMode waterMode = WaterMode.Refractive;
 }

@@ -73,7 +73,6 @@ public class BaseSpline
 		// Positions and tangents come out in this transform's space (world), instead of the spline's local space.
 		public void SetTransform(Transform _transform) { space = _transform; }
 		public void SetOffset(float _distance) { offset = Mathf.Clamp(_distance, 0f, spline.Length); }
-		public float GetOffset() { return offset; }
 
 		public Vector3 GetPosition()
 		{

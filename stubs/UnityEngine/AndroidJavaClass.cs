@@ -36,8 +36,6 @@ namespace UnityEngine {
 			if(device == null) throw new AndroidJavaException("java.lang.ClassNotFoundException: " + _className);
 		}
 
-		public void Call(string _methodName, params object[] _args) { device.Call(_methodName, _args); }
-		public T Call<T>(string _methodName, params object[] _args) { return Convert<T>(device.Call(_methodName, _args)); }
 		public void CallStatic(string _methodName, params object[] _args) { device.Call(_methodName, _args); }
 		public T CallStatic<T>(string _methodName, params object[] _args) { return Convert<T>(device.Call(_methodName, _args)); }
 		public void Dispose() { }

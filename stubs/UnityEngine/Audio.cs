@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public int samples, channels = 1, frequency = 44100;
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
-		public bool isReadyToPlay { get { return true; } }
 
 		/// <summary>A blank clip of the given name and length, as a placeholder for missing sound art.</summary>
 		public static AudioClip Create(string _name, int _lengthSamples, int _channels, int _frequency, bool _3D, bool _stream)
@@ -19,7 +18,7 @@ namespace UnityEngine
 		bool m_playing, m_paused;
 		public AudioClip clip;
 		public float pitch = 1f, volume = 1f, minDistance = 1f, maxDistance = 500f, time;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop, playOnAwake = true;
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 		/// <summary>Host side: the last clip handed to PlayOneShot and how many one-shots were played.</summary>
 		public AudioClip lastOneShotClip;
@@ -28,7 +27,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return m_playing && !m_paused; } }
 		public void Play() { m_playing = true; m_paused = false; }
 		public void Stop() { m_playing = m_paused = false; time = 0f; }
-		public void Pause() { if (m_playing) m_paused = true; }
 		public void PlayOneShot(AudioClip _clip) { PlayOneShot(_clip, 1f); }
 		public void PlayOneShot(AudioClip _clip, float _volumeScale) { lastOneShotClip = _clip; oneShotCount++; }
 	}

@@ -19,21 +19,7 @@ namespace UnityEngine {
 			Encapsulate(_bounds.center - _bounds.extents);
 			Encapsulate(_bounds.center + _bounds.extents);
 		}
-		public void Expand(float _amount) { extents += new Vector3(_amount, _amount, _amount) * 0.5f; }
-		public void Expand(Vector3 _amount) { extents += _amount * 0.5f; }
-		public bool Contains(Vector3 _p) {
-			Vector3 lo = min, hi = max;
-			return _p.x >= lo.x && _p.y >= lo.y && _p.z >= lo.z && _p.x <= hi.x && _p.y <= hi.y && _p.z <= hi.z;
-		}
-		public bool Intersects(Bounds _b) {
-			Vector3 lo = min, hi = max, blo = _b.min, bhi = _b.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-		}
-		public float SqrDistance(Vector3 _p) { return (ClosestPoint(_p) - _p).sqrMagnitude; }
-		public Vector3 ClosestPoint(Vector3 _p) { return Vector3.Max(min, Vector3.Min(max, _p)); }
 
-		public static bool operator ==(Bounds _a, Bounds _b) { return _a.center == _b.center && _a.extents == _b.extents; }
-		public static bool operator !=(Bounds _a, Bounds _b) { return !(_a == _b); }
 		public override bool Equals(object _other) {
 			if(!(_other is Bounds)) return false;
 			Bounds b = (Bounds)_other;

@@ -4,9 +4,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		float m_aspect = -1f;
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
 		public bool orthographic;
-		public int cullingMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
 		/// <summary>Host side: how many times Render() was called.</summary>
@@ -39,7 +38,6 @@ namespace UnityEngine
 			}
 		}
 		public float aspect { get { return m_aspect > 0f ? m_aspect : pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } set { m_aspect = value; } }
-		public void ResetAspect() { m_aspect = -1f; }
 		public void Render() { renderCount++; if (targetTexture != null) targetTexture.Create(); }
 
 		// Half extents of the view at distance 1 (perspective) or in world units (orthographic).
@@ -64,18 +62,11 @@ namespace UnityEngine
 			var p = new Vector3((_position.x * 2f - 1f) * half.x * w, (_position.y * 2f - 1f) * half.y * w, _position.z);
 			return transform.position + transform.rotation * p;
 		}
-		public Vector3 ViewportToScreenPoint(Vector3 _position)
-		{
-			Rect r = pixelRect;
-			return new Vector3(r.x + _position.x * r.width, r.y + _position.y * r.height, _position.z);
-		}
 		public Vector3 ScreenToViewportPoint(Vector3 _position)
 		{
 			Rect r = pixelRect;
 			return new Vector3((_position.x - r.x) / r.width, (_position.y - r.y) / r.height, _position.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 _position) { return ViewportToScreenPoint(WorldToViewportPoint(_position)); }
-		public Vector3 ScreenToWorldPoint(Vector3 _position) { return ViewportToWorldPoint(ScreenToViewportPoint(_position)); }
 		public Ray ViewportPointToRay(Vector3 _position)
 		{
 			Vector3 near = ViewportToWorldPoint(new Vector3(_position.x, _position.y, nearClipPlane));

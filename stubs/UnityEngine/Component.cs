@@ -11,29 +11,17 @@ namespace UnityEngine
 		public Transform transform { get { return m_gameObject.transform; } }
 		internal override string GetName() { return m_gameObject != null ? m_gameObject.name : base.GetName(); }
 		internal override void SetName(string _name) { if (m_gameObject != null) m_gameObject.name = _name; else base.SetName(_name); }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public bool CompareTag(string _tag) { return m_gameObject.tag == _tag; }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type _type) { return m_gameObject.GetComponent(_type); }
 		public Component GetComponent(string _type) { return m_gameObject.GetComponent(_type); }
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type _type) { return m_gameObject.GetComponents(_type); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool _includeInactive) { return m_gameObject.GetComponentInChildren<T>(_includeInactive); }
-		public Component GetComponentInChildren(Type _type, bool _includeInactive = false) { return m_gameObject.GetComponentInChildren(_type, _includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool _includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(_includeInactive); }
-		public Component[] GetComponentsInChildren(Type _type, bool _includeInactive = false) { return m_gameObject.GetComponentsInChildren(_type, _includeInactive); }
-		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
 		public void SendMessage(string _methodName, object _value = null) { m_gameObject.SendMessage(_methodName, _value); }
-		public void BroadcastMessage(string _methodName, object _value = null) { m_gameObject.BroadcastMessage(_methodName, _value); }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Behaviour : Component
@@ -52,6 +40,5 @@ namespace UnityEngine
 					Engine.Call(mb, value ? Engine.OnEnable : Engine.OnDisable);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && m_gameObject.activeInHierarchy; } }
 	}
 }

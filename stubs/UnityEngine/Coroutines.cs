@@ -18,17 +18,15 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour m_owner;
-		internal readonly IEnumerator m_routine;
-		internal readonly string m_methodName;
 		readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal bool m_done, m_endOfFrame;
 		internal int m_readyFrame, m_endOfFrameFrame;
 		internal double m_waitUntil;
 		internal Coroutine m_waitFor;
 
-		internal Coroutine(MonoBehaviour _owner, IEnumerator _routine, string _methodName)
+		internal Coroutine(MonoBehaviour _owner, IEnumerator _routine)
 		{
-			m_owner = _owner; m_routine = _routine; m_methodName = _methodName;
+			m_owner = _owner;
 			m_stack.Push(_routine);
 		}
 

@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 		internal static bool s_beforeEndOfFrame;
 
@@ -19,8 +18,6 @@ namespace UnityEngine
 		public static event Action onReset;
 		/// <summary>Exceptions thrown by game callbacks (logged and swallowed as Unity does).</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
-
-		internal class Invocation { public MonoBehaviour owner; public string method; public double due; public float rate; }
 
 		internal const int Awake = 0, Start = 1, Update = 2, FixedUpdate = 3, LateUpdate = 4, OnGUI = 5, OnEnable = 6, OnDisable = 7, OnDestroy = 8;
 		static readonly string[] s_names = { "Awake", "Start", "Update", "FixedUpdate", "LateUpdate", "OnGUI", "OnEnable", "OnDisable", "OnDestroy" };
@@ -51,13 +48,6 @@ namespace UnityEngine
 			}
 			Pass(Update);
 			foreach (Coroutine c in coroutines.ToArray()) if (!c.m_done && c.Ready) c.Step();
-			foreach (Invocation i in invokes.ToArray())
-			{
-				if (!invokes.Contains(i) || Time.s_time + 1e-6 < i.due || !i.owner.gameObject.activeInHierarchy) continue;
-				if (i.rate > 0f) i.due += i.rate; else invokes.Remove(i);
-				MethodInfo m = FindMethod(i.owner.GetType(), i.method, 0);
-				if (m != null) Invoke(i.owner, m, null);
-			}
 			Pass(LateUpdate);
 			Pass(OnGUI);
 			s_beforeEndOfFrame = false;
@@ -72,7 +62,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToArray()) if (go.transform.m_parent == null) DestroyNow(go);
-			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
+			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			s_beforeEndOfFrame = false;
 			Time.Reset();
 			Resources.Clear();
@@ -135,7 +125,6 @@ namespace UnityEngine
 				if (_active && b.m_awoken && b.m_enabled) Call(b, OnDisable);
 				if (b.m_awoken) Call(b, OnDestroy);
 				b.StopAllCoroutines();
-				b.CancelInvoke();
 				behaviours.Remove(b);
 			}
 			_c.m_destroyed = true;

@@ -22,10 +22,8 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_transform; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag = "Untagged";
 		public int layer;
-		public bool CompareTag(string _tag) { return tag == _tag; }
 
 		public bool activeSelf { get { return m_active; } }
 		public bool activeInHierarchy { get { return m_active && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy); } }
@@ -60,20 +58,12 @@ namespace UnityEngine
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type _type) { return m_components.FirstOrDefault(c => !c.m_destroyed && _type.IsInstanceOfType(c)); }
 		public Component GetComponent(string _type) { return m_components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == _type); }
-		public T[] GetComponents<T>() { return Typed<T>(GetComponents(typeof(T))); }
 		public Component[] GetComponents(Type _type) { return m_components.Where(c => !c.m_destroyed && _type.IsInstanceOfType(c)).ToArray(); }
 
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		public T GetComponentInChildren<T>(bool _includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), _includeInactive); }
 		public Component GetComponentInChildren(Type _type, bool _includeInactive = false) { return InChildren(_type, _includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool _includeInactive = false) { return Typed<T>(InChildren(typeof(T), _includeInactive)); }
-		public Component[] GetComponentsInChildren(Type _type, bool _includeInactive = false) { return InChildren(_type, _includeInactive).ToArray(); }
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-				if (t.gameObject.activeInHierarchy) { Component c = t.gameObject.GetComponent(typeof(T)); if (c != null) return (T)(object)c; }
-			return default(T);
-		}
 
 		IEnumerable<Component> InChildren(Type _type, bool _includeInactive)
 		{
@@ -86,18 +76,9 @@ namespace UnityEngine
 		static T[] Typed<T>(IEnumerable<Component> _list) { return _list.Cast<object>().Cast<T>().ToArray(); }
 
 		public void SendMessage(string _methodName, object _value = null) { foreach (Component c in m_components.ToArray()) Engine.Send(c, _methodName, _value); }
-		public void BroadcastMessage(string _methodName, object _value = null)
-		{
-			if (!activeInHierarchy) return;
-			SendMessage(_methodName, _value);
-			foreach (Transform child in m_transform.m_children.ToArray()) child.gameObject.BroadcastMessage(_methodName, _value);
-		}
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public static GameObject Find(string _name)
@@ -111,8 +92,5 @@ namespace UnityEngine
 			return null;
 		}
 		static string PathOf(Transform _t) { return _t.m_parent == null ? _t.name : PathOf(_t.m_parent) + "/" + _t.name; }
-		public static GameObject FindWithTag(string _tag) { return FindGameObjectsWithTag(_tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string _tag) { return FindWithTag(_tag); }
-		public static GameObject[] FindGameObjectsWithTag(string _tag) { return Engine.objects.Where(go => !go.m_destroyed && go.activeInHierarchy && go.tag == _tag).ToArray(); }
 	}
 }

@@ -27,44 +27,16 @@ namespace UnityEngine {
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 		public static Matrix4x4 identity { get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; } }
 
 		public Vector4 GetColumn(int _i) { return new Vector4(this[0, _i], this[1, _i], this[2, _i], this[3, _i]); }
-		public void SetColumn(int _i, Vector4 _v) { this[0, _i] = _v.x; this[1, _i] = _v.y; this[2, _i] = _v.z; this[3, _i] = _v.w; }
 
 		public static Matrix4x4 Scale(Vector3 _v) {
 			Matrix4x4 m = identity;
 			m.m00 = _v.x; m.m11 = _v.y; m.m22 = _v.z;
 			return m;
 		}
-		public static Matrix4x4 TRS(Vector3 _pos, Quaternion _q, Vector3 _s) {
-			Matrix4x4 m = identity;
-			Vector3 cx = _q * new Vector3(_s.x, 0f, 0f), cy = _q * new Vector3(0f, _s.y, 0f), cz = _q * new Vector3(0f, 0f, _s.z);
-			m.SetColumn(0, cx); m.SetColumn(1, cy); m.SetColumn(2, cz);
-			m.SetColumn(3, new Vector4(_pos.x, _pos.y, _pos.z, 1f));
-			return m;
-		}
 
-		public Vector3 MultiplyPoint(Vector3 _v) {
-			Vector3 r = MultiplyPoint3x4(_v);
-			float w = m30 * _v.x + m31 * _v.y + m32 * _v.z + m33;
-			return r / w;
-		}
-		public Vector3 MultiplyPoint3x4(Vector3 _v) {
-			return new Vector3(m00 * _v.x + m01 * _v.y + m02 * _v.z + m03, m10 * _v.x + m11 * _v.y + m12 * _v.z + m13, m20 * _v.x + m21 * _v.y + m22 * _v.z + m23);
-		}
-		public Vector3 MultiplyVector(Vector3 _v) {
-			return new Vector3(m00 * _v.x + m01 * _v.y + m02 * _v.z, m10 * _v.x + m11 * _v.y + m12 * _v.z, m20 * _v.x + m21 * _v.y + m22 * _v.z);
-		}
-
-		public static Matrix4x4 operator *(Matrix4x4 _a, Matrix4x4 _b) {
-			Matrix4x4 m = new Matrix4x4();
-			for(int r = 0; r < 4; r++)
-				for(int c = 0; c < 4; c++)
-					m[r, c] = _a[r, 0] * _b[0, c] + _a[r, 1] * _b[1, c] + _a[r, 2] * _b[2, c] + _a[r, 3] * _b[3, c];
-			return m;
-		}
 		public static bool operator ==(Matrix4x4 _a, Matrix4x4 _b) {
 			for(int i = 0; i < 16; i++) if(_a[i] != _b[i]) return false;
 			return true;

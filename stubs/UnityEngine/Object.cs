@@ -18,7 +18,6 @@ namespace UnityEngine
 		public string name { get { return GetName(); } set { SetName(value); } }
 		internal virtual string GetName() { return m_name; }
 		internal virtual void SetName(string _name) { m_name = _name; }
-		public int GetInstanceID() { return m_id; }
 		public override int GetHashCode() { return m_id; }
 		public override bool Equals(object _other) { return (_other == null || _other is Object) && Same(this, _other as Object); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -42,8 +41,6 @@ namespace UnityEngine
 			_obj.m_pendingDestroy = true;
 			Engine.destroyQueue.Add(new KeyValuePair<Object, double>(_obj, Time.s_time + _t));
 		}
-		public static void DestroyImmediate(Object _obj) { Engine.DestroyNow(_obj); }
-		public static void DestroyImmediate(Object _obj, bool _allowDestroyingAssets) { Engine.DestroyNow(_obj); }
 		public static void DontDestroyOnLoad(Object _target) { }
 
 		public static Object Instantiate(Object _original) { return Clone(_original, false, Vector3.zero, Quaternion.identity); }
@@ -68,8 +65,7 @@ namespace UnityEngine
 			return arr;
 		}
 
-		// Instantiate: clones the whole GameObject hierarchy with its components; fields pointing inside the original
-		// are re-pointed at the clone's counterparts. An inactive root (a prefab view) gives an active clone.
+		// Instantiate: clones the hierarchy, re-pointing inner references; an inactive root (a prefab view) gives an active clone.
 		static Object Clone(Object _original, bool _placed, Vector3 _pos, Quaternion _rot)
 		{
 			if ((object)_original == null) throw new ArgumentException("The Object you want to instantiate is null.");

@@ -10,11 +10,6 @@ namespace UnityEngine {
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public void Set(float _x, float _y, float _z, float _w) { x = _x; y = _y; z = _z; w = _w; }
-		public void SetLookRotation(Vector3 _view) { this = LookRotation(_view); }
-		public void SetLookRotation(Vector3 _view, Vector3 _up) { this = LookRotation(_view, _up); }
-		public void SetFromToRotation(Vector3 _from, Vector3 _to) { this = FromToRotation(_from, _to); }
-
 		public Vector3 eulerAngles {
 			get {
 				// Rotation matrix R = Ry * Rx * Rz, read back from its elements (in double for precision near the poles).
@@ -50,13 +45,6 @@ namespace UnityEngine {
 			if(mag < Vector3.kEpsilon) return identity;
 			float half = _angle * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(half) / mag;
 			return new Quaternion(_axis.x * s, _axis.y * s, _axis.z * s, Mathf.Cos(half));
-		}
-		public void ToAngleAxis(out float _angle, out Vector3 _axis) {
-			Quaternion q = Normalize(this);
-			float cw = Mathf.Clamp(q.w, -1f, 1f);
-			_angle = 2f * Mathf.Acos(cw) * Mathf.Rad2Deg;
-			float s = Mathf.Sqrt(1f - cw * cw);
-			_axis = s < 1E-05f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
 		}
 
 		public static Quaternion LookRotation(Vector3 _forward) { return LookRotation(_forward, Vector3.up); }
@@ -109,9 +97,6 @@ namespace UnityEngine {
 			return new Quaternion(-_q.x / n, -_q.y / n, -_q.z / n, _q.w / n);
 		}
 		public static float Dot(Quaternion _a, Quaternion _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z + _a.w * _b.w; }
-		public static float Angle(Quaternion _a, Quaternion _b) {
-			return Mathf.Acos(Mathf.Min(Mathf.Abs(Dot(_a, _b)), 1f)) * 2f * Mathf.Rad2Deg;
-		}
 		static Quaternion Normalize(Quaternion _q) {
 			float m = Mathf.Sqrt(Dot(_q, _q));
 			if(m < Mathf.Epsilon) return identity;
@@ -122,24 +107,6 @@ namespace UnityEngine {
 			_t = Mathf.Clamp01(_t);
 			if(Dot(_a, _b) < 0f) _b = new Quaternion(-_b.x, -_b.y, -_b.z, -_b.w);
 			return Normalize(new Quaternion(_a.x + (_b.x - _a.x) * _t, _a.y + (_b.y - _a.y) * _t, _a.z + (_b.z - _a.z) * _t, _a.w + (_b.w - _a.w) * _t));
-		}
-		public static Quaternion Slerp(Quaternion _a, Quaternion _b, float _t) { return SlerpUnclamped(_a, _b, Mathf.Clamp01(_t)); }
-		static Quaternion SlerpUnclamped(Quaternion _a, Quaternion _b, float _t) {
-			float d = Dot(_a, _b);
-			if(d < 0f) { d = -d; _b = new Quaternion(-_b.x, -_b.y, -_b.z, -_b.w); }
-			float ka, kb;
-			if(d > 0.9995f) { ka = 1f - _t; kb = _t; }
-			else {
-				float theta = Mathf.Acos(d), s = Mathf.Sin(theta);
-				ka = Mathf.Sin((1f - _t) * theta) / s;
-				kb = Mathf.Sin(_t * theta) / s;
-			}
-			return Normalize(new Quaternion(_a.x * ka + _b.x * kb, _a.y * ka + _b.y * kb, _a.z * ka + _b.z * kb, _a.w * ka + _b.w * kb));
-		}
-		public static Quaternion RotateTowards(Quaternion _from, Quaternion _to, float _maxDegreesDelta) {
-			float angle = Angle(_from, _to);
-			if(angle == 0f) return _to;
-			return SlerpUnclamped(_from, _to, Mathf.Min(1f, _maxDegreesDelta / angle));
 		}
 
 		public static Quaternion operator *(Quaternion _l, Quaternion _r) {
@@ -159,8 +126,6 @@ namespace UnityEngine {
 				(xy + wz) * _p.x + (1f - (xx + zz)) * _p.y + (yz - wx) * _p.z,
 				(xz - wy) * _p.x + (yz + wx) * _p.y + (1f - (xx + yy)) * _p.z);
 		}
-		public static bool operator ==(Quaternion _a, Quaternion _b) { return Dot(_a, _b) > 0.999999f; }
-		public static bool operator !=(Quaternion _a, Quaternion _b) { return !(_a == _b); }
 
 		public override bool Equals(object _other) {
 			if(!(_other is Quaternion)) return false;

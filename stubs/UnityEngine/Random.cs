@@ -2,9 +2,6 @@
 namespace UnityEngine {
 	public static class Random {
 		static System.Random rng = new System.Random();
-		static int m_Seed;
-
-		public static int seed { get { return m_Seed; } set { m_Seed = value; rng = new System.Random(value); } }
 
 		/// <summary>A float in [0, 1], both ends included.</summary>
 		public static float value { get { return (float)(rng.Next() / (double)(int.MaxValue - 1)); } }

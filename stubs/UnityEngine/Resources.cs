@@ -14,12 +14,6 @@ namespace UnityEngine
 			Object o;
 			return s_assets.TryGetValue(_path, out o) && o ? o : null;
 		}
-		public static Object Load(string _path, Type _type)
-		{
-			Object o = Load(_path);
-			return o != null && _type.IsInstanceOfType(o) ? o : null;
-		}
-		public static T Load<T>(string _path) where T : Object { return (T)Load(_path, typeof(T)); }
 
 		internal static void Clear() { s_assets.Clear(); }
 	}
