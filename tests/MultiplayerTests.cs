@@ -142,6 +142,7 @@ public class MultiplayerTests
 		Race(a, match, 12f);
 		Assert.True(TestHost.FramesUntil(() => Application.loadedLevelName == "main_menu"));
 		Assert.True(MenuState.jumpToMultiplayer);
+		Assert.True(TestHost.FramesUntil(() => Pushed("User_" + b.objectId)));
 
 		match = Fetch(b);
 		RaceState race = Race(b, match, 14f);
@@ -154,7 +155,6 @@ public class MultiplayerTests
 
 		Race(b, match, 14f);
 		Assert.True(TestHost.FramesUntil(() => Application.loadedLevelName == "main_menu"));
-		Assert.True(TestHost.FramesUntil(() => Pushed("User_" + b.objectId)));
 
 		match = Fetch(a);
 		Assert.Equal(0, match.player0.score);
