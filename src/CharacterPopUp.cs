@@ -71,9 +71,7 @@ public class CharacterPopUp : TRN2PopUp
 
 	static CharacterPopUp Create(Character _character, string _text, string _menuPath, int _priority)
 	{
-		CharacterPopUp popUp = ((GameObject)Instantiate(Resources.Load(prefabPath))).GetComponent<CharacterPopUp>();
-		// Hidden until TRN2PopUpManager opens it.
-		popUp.gameObject.SetActive(false);
+		CharacterPopUp popUp = FromPrefab<CharacterPopUp>(prefabPath);
 		CharacterPopUpMenu menu = ((GameObject)Instantiate(Resources.Load(_menuPath))).GetComponent<CharacterPopUpMenu>();
 		menu.transform.parent = popUp.transform;
 		menu.transform.localPosition = Vector3.zero;

@@ -26,11 +26,11 @@ public class GhostRecorder : MonoBehaviour
 	{
 		target = _target;
 		data = new GhostData();
-		if((object)_specs != null)
+		if(_specs != null)
 		{
-			data.speed = (float)_specs.speed;
-			data.accel = (float)_specs.accel;
-			data.stiffness = (float)_specs.stiffness;
+			data.speed = _specs.speed;
+			data.accel = _specs.accel;
+			data.stiffness = _specs.stiffness;
 		}
 		if(_parts != null)
 		{

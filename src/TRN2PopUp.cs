@@ -87,6 +87,16 @@ public class TRN2PopUp : MonoBehaviour
 	bool dismissed;
 
 	/// <summary>
+	/// A popup built from its prefab, hidden until TRN2PopUpManager opens it.
+	/// </summary>
+	public static T FromPrefab<T>(string _path) where T : TRN2PopUp
+	{
+		T popUp = ((GameObject)Instantiate(Resources.Load(_path))).GetComponent<T>();
+		popUp.gameObject.SetActive(false);
+		return popUp;
+	}
+
+	/// <summary>
 	/// Called by TRN2PopUpManager when the popup's turn comes.
 	/// </summary>
 	public void Open()

@@ -31,8 +31,7 @@ public static class TRN2Utils
 
 	static LoadingPopUp ShowLoading(string _path, string _text)
 	{
-		LoadingPopUp popUp = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(_path))).GetComponent<LoadingPopUp>();
-		popUp.gameObject.SetActive(false);
+		LoadingPopUp popUp = TRN2PopUp.FromPrefab<LoadingPopUp>(_path);
 		popUp.SetText(_text);
 		TRN2PopUpManager.Instance.Show(popUp);
 		return popUp;
@@ -49,8 +48,7 @@ public static class TRN2Utils
 
 	public static OkCancelPopUp ShowOkCancelPopUp(string _text, TRN2PopUp.OnPopUpDismissed _onOk, TRN2PopUp.OnPopUpDismissed _onCancel)
 	{
-		OkCancelPopUp popUp = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(okCancelPopUpPath))).GetComponent<OkCancelPopUp>();
-		popUp.gameObject.SetActive(false);
+		OkCancelPopUp popUp = TRN2PopUp.FromPrefab<OkCancelPopUp>(okCancelPopUpPath);
 		popUp.Set(_text, _onOk, _onCancel);
 		TRN2PopUpManager.Instance.Show(popUp);
 		return popUp;
@@ -165,7 +163,7 @@ public static class TRN2Utils
 	}
 
 	//------------------------------------------------------------------------/
-	// Race cars (issues 11 and 12)
+	// Race cars and ghosts
 	//------------------------------------------------------------------------/
 	public const string carPath = "Cars/Car";
 	static readonly Color[] carColors = { Color.red, Color.blue, Color.green, Color.yellow };
@@ -251,7 +249,7 @@ public static class TRN2Utils
 	}
 
 	//------------------------------------------------------------------------/
-	// Async multiplayer (issue 10)
+	// Async multiplayer
 	//------------------------------------------------------------------------/
 	/// <summary>
 	/// The index (0 or 1) of the logged user in the current match.

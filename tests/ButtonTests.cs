@@ -3,16 +3,24 @@ using Xunit;
 
 public class ButtonTests
 {
-	[Fact]
-	public void ButtonShrinksOnTouchAndFiresOnceItsTweenCompletes()
+	static BoundingBoxButton NewButton(System.Action _onTouch)
 	{
 		TestHost.Reset();
 		GameObject go = new GameObject("button");
-		BoxCollider box = go.AddComponent<BoxCollider>();
+		go.AddComponent<BoxCollider>();
 		BoundingBoxButton button = go.AddComponent<BoundingBoxButton>();
-		int touches = 0;
-		button.onTouch += (BoundingBoxButton _b) => ++touches;
+		button.onTouch += (BoundingBoxButton _b) => _onTouch();
 		Engine.Frame();
+		return button;
+	}
+
+	[Fact]
+	public void ButtonShrinksOnTouchAndFiresOnceItsTweenCompletes()
+	{
+		int touches = 0;
+		BoundingBoxButton button = NewButton(() => ++touches);
+		GameObject go = button.gameObject;
+		BoxCollider box = go.GetComponent<BoxCollider>();
 
 		InputManager.TouchDown(button, Vector3.zero);
 		Engine.Frames(10);
@@ -30,13 +38,10 @@ public class ButtonTests
 	[Fact]
 	public void ButtonPressedTwiceQuicklyFiresTwiceAndKeepsItsColliderSize()
 	{
-		TestHost.Reset();
-		GameObject go = new GameObject("button");
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		BoundingBoxButton button = go.AddComponent<BoundingBoxButton>();
 		int touches = 0;
-		button.onTouch += (BoundingBoxButton _b) => ++touches;
-		Engine.Frame();
+		BoundingBoxButton button = NewButton(() => ++touches);
+		GameObject go = button.gameObject;
+		BoxCollider box = go.GetComponent<BoxCollider>();
 
 		for(int i = 0; i < 2; i++)
 		{
