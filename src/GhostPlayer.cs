@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.IO;
 
 /// <summary>
 /// Replays a recorded run on its target while not paused, interpolating between samples. When the
@@ -19,7 +18,7 @@ public class GhostPlayer : MonoBehaviour
 	
 	public static bool Exists(string _path)
 	{
-		return !string.IsNullOrEmpty(_path) && File.Exists(_path);
+		return GhostData.Load(_path) != null;
 	}
 	
 	public void Set(GhostData _info)

@@ -29,6 +29,19 @@ public class GhostTests
 	}
 
 	[Fact]
+	public void ACutGhostFileIsRacedWithoutAndReplaced()
+	{
+		TestHost.Reset();
+		TimeTrial(14);
+		string path = TRN2Utils.GetGhostPath();
+		byte[] bytes = File.ReadAllBytes(path);
+		File.WriteAllBytes(path, bytes[..(bytes.Length / 2)]);
+		Assert.Equal("You win", TimeTrial(12).display.rankings.message);
+		Assert.NotNull(GhostData.Load(path));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void GhostReplaysItsRunThenAIDrivesOnAtItsFinalSpeed()
 	{
 		TestHost.Reset();
