@@ -11,7 +11,7 @@ public class AnalyticsConfig : MonoBehaviour
 	public string GameAnalyticsSecret = "ga-secret-key";
 	
 	/// <summary>
-	/// The FuseAPI prefab in its plainest form when the scene gives none.
+	/// The FuseAPI prefab in its plainest form when the scene gives none; as an asset it outlives level loads.
 	/// </summary>
 	void Awake()
 	{
@@ -19,6 +19,7 @@ public class AnalyticsConfig : MonoBehaviour
 		{
 			FuseApiPrefab = new GameObject("FuseAPI", typeof(FuseAPI));
 			FuseApiPrefab.SetActive(false);
+			DontDestroyOnLoad(FuseApiPrefab);
 		}
 	}
 }

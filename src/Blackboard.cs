@@ -136,9 +136,18 @@ public class Blackboard : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// The one Blackboard is kept across level loads; one in a later scene leaves.
+	/// </summary>
 	void Awake()
 	{
+		if(Instance != null && Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		Instance = this;
+		DontDestroyOnLoad(gameObject);
 		LoadGameData();
 		Load();
 	}

@@ -3,7 +3,8 @@ using Newtonsoft.Json;
 
 /// <summary>
 /// The fuel tank: up to maxUnits units, one delivered every secondsPerUnit of real time since the last
-/// delivery while it is not full. Its units and last delivery time are saved with the save game.
+/// delivery while it is not full. Its units and last delivery time are saved with the save game, the Blackboard's
+/// tank at once when the units are spent or refilled.
 /// </summary>
 [Serializable]
 public class GasMeter
@@ -70,12 +71,14 @@ public class GasMeter
 		{
 			units--;
 		}
+		Changed();
 	}
 	
 	public void Fill()
 	{
 		units = maxUnits;
 		lastDelivery = clock();
+		Changed();
 	}
 	
 	public void FillOneUnit()
@@ -86,6 +89,15 @@ public class GasMeter
 			units++;
 		}
 		Update();
+		Changed();
+	}
+	
+	void Changed()
+	{
+		if(Blackboard.Instance != null && Blackboard.Instance.gasMeter == this)
+		{
+			Blackboard.Instance.Save();
+		}
 	}
 	
 	public TimeSpan TimeUntilNextDelivery()

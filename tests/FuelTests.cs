@@ -53,12 +53,13 @@ public class FuelTests
 	}
 
 	[Fact]
-	public void CompletedVideoAddsOneUnit()
+	public void CompletedVideoAddsOneSavedUnit()
 	{
 		TestHost.Reset();
 		Blackboard board = TestHost.NewBlackboard();
 		PopUpTests.Tap(Open(board, 2).refillVideo);
 		Engine.Frames(60);
+		board.Load();
 		Assert.Equal(3, board.gasMeter.GetNumUnits());
 		Assert.Null(TRN2PopUpManager.Instance.Current);
 		Assert.Empty(Engine.exceptions);

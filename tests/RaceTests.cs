@@ -206,6 +206,25 @@ public class RaceTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void RetryFromPauseSpendsAUnitAndTheReloadedRaceStarts()
+	{
+		TestHost.Reset();
+		RaceState race = RaceScene.NewRace(1, 1);
+		Blackboard board = Blackboard.Instance;
+		Engine.Frames(200);
+		Tap(race.display.hud.pauseButton);
+		Tap(race.statePause.pauseMenu.retryButton);
+		Assert.True(race == null);
+		race = RaceScene.NewRace(1, 1);
+		Assert.Same(board, Blackboard.Instance);
+		Engine.Frames(200);
+		Assert.Same(race.stateRace, State(race));
+		board.Load();
+		Assert.Equal(4, board.saveGame.gasMeter.units);
+		Assert.Empty(Engine.exceptions);
+	}
+
 	public static void Tap(BoundingBoxButton _button)
 	{
 		InputManager.TouchDown(_button, Vector3.zero);

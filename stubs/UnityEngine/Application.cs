@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: UnityEngine.Application (records level loads and screenshots; no scene is built).
+// Part of the Unity engine stand-in: UnityEngine.Application (records level loads, ends the scene's objects, no scene is built; screenshots).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +28,10 @@ namespace UnityEngine {
 			};
 		}
 
+		/// <summary>The scene's objects go at the end of the frame, but those kept with DontDestroyOnLoad and the assets.</summary>
 		public static void LoadLevel(string _name) {
+			foreach(GameObject go in Engine.objects.ToArray())
+				if(go.transform.parent == null && !go.m_keepOnLoad) Object.Destroy(go);
 			loadedLevelName = _name;
 			loadedLevels.Add(_name);
 		}

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> m_components = new List<Component>();
-		internal bool m_active = true;
+		internal bool m_active = true, m_keepOnLoad;
 		Transform m_transform;
 
 		public GameObject() : this("New Game Object") { }

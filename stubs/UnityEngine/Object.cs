@@ -41,7 +41,11 @@ namespace UnityEngine
 			_obj.m_pendingDestroy = true;
 			Engine.destroyQueue.Add(new KeyValuePair<Object, double>(_obj, Time.s_time + _t));
 		}
-		public static void DontDestroyOnLoad(Object _target) { }
+		public static void DontDestroyOnLoad(Object _target)
+		{
+			GameObject go = _target is Component ? ((Component)_target).gameObject : _target as GameObject;
+			if (go) go.m_keepOnLoad = true;
+		}
 
 		public static Object Instantiate(Object _original) { return Clone(_original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object _original, Vector3 _position, Quaternion _rotation) { return Clone(_original, true, _position, _rotation); }

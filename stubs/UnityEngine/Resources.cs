@@ -8,7 +8,8 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_assets = new Dictionary<string, Object>();
 
-		public static void Register(string _path, Object _asset) { s_assets[_path] = _asset; }
+		/// <summary>An asset is no scene object: a level load keeps it.</summary>
+		public static void Register(string _path, Object _asset) { s_assets[_path] = _asset; Object.DontDestroyOnLoad(_asset); }
 		public static Object Load(string _path)
 		{
 			Object o;
