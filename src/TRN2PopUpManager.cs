@@ -4,7 +4,8 @@ using System.Collections.Generic;
 /// <summary>
 /// Shows the popups one at a time: when none is on screen, the waiting popup with the highest
 /// priority goes next, the earliest arrival among equal priorities. Popups below the minimum
-/// priority wait until SetMinPriority lowers it.
+/// priority wait until SetMinPriority lowers it. A loading popup on screen only says the game waits: a popup with
+/// something to say ends it, as a failed call may never dismiss it.
 /// </summary>
 public class TRN2PopUpManager : MonoBehaviour
 {
@@ -62,6 +63,10 @@ public class TRN2PopUpManager : MonoBehaviour
 
 	void ShowNext()
 	{
+		if(current is LoadingPopUp && queue.Exists(p => !(p is LoadingPopUp) && p.priority >= minPriority))
+		{
+			current.Dismiss(null);
+		}
 		if(current != null)
 		{
 			return;

@@ -125,6 +125,23 @@ public class MultiplayerTests
 		return race;
 	}
 
+	[Fact]
+	public void AFailedSaveBehindSavingShowsTheServersMessageThenTheMenu()
+	{
+		TestHost.Reset();
+		Match gone = new Match { objectId = "gone" };
+		gone.player0.user = NewUser();
+		gone.player1.user = NewUser();
+		Race(gone.player0.user, gone, 14f);
+		Assert.True(TestHost.FramesUntil(() => TRN2PopUpManager.Instance.Current is CharacterPopUp));
+		CharacterPopUp p = (CharacterPopUp)TRN2PopUpManager.Instance.Current;
+		Assert.Equal("Object not found.", p.text.text);
+		Engine.Frames(60);
+		Tap(((CharacterPopUpMenuOK)p.menu).okButton);
+		Assert.Equal("main_menu", Application.loadedLevelName);
+		Assert.Empty(Engine.exceptions);
+	}
+
 	// What the push stand-in of the server delivered.
 	static bool Pushed(string _channel, [CallerFilePath] string _f = "") { string p = Path.GetDirectoryName(_f) + "/../parse/data/pushes.log"; return File.Exists(p) && File.ReadAllText(p).Contains("\"" + _channel + "\""); }
 
