@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public abstract class IFacebook 
 {
-	public static string graphURL = "https://graph.facebook.com/v2.0";
+	public static string graphURL = "http://127.0.0.1:1338/v2.0";
 
 	public delegate void OnLoginSuccess(FriendData _loggedInUser);
 	public delegate void OnReauthSuccess();

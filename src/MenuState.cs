@@ -955,6 +955,25 @@ public class MenuState : MonoBehaviour {
 						BravoFacebookManager.ShowDialog("stream.publish", parameters);
 					});
 					
+				} else {
+					LoadingPopUp popUp = TRN2Utils.ShowLoadingPopUp("CREATING_MATCH");
+					ParseCalls.GetUserWithFacebookId(multiplayerMenuItem.facebookData.id,
+					_opponent =>
+					{
+						if(_opponent == null) {
+							popUp.Dismiss(() => OnRequestFailed("ASSYNCH_USER_NOT_REGISTERED"));
+							return;
+						}
+						ParseCalls.CreateMatch(_opponent,
+							m =>
+							{
+								Blackboard.Instance.assynchMatchInfo.match = m;
+								Blackboard.Instance.raceConfig.gameMode = Blackboard.GameMode.VsAsynch;
+								popUp.Dismiss(() => TRN2Utils.LoadNextAssynchMultiplayerScene());
+							},
+							(s, c, _msg) => popUp.Dismiss(() => OnRequestFailed(_msg)));
+					},
+					(s, c, _msg) => popUp.Dismiss(() => OnRequestFailed(_msg)));
 				}
 			}
 			if (nextState != null) {

@@ -9,7 +9,6 @@ public class FacebookTests
 	static FacebookTest Screen()
 	{
 		TestHost.Reset();
-		IFacebook.graphURL = FacebookGraph.Start();
 		return new GameObject("FacebookTest").AddComponent<FacebookTest>();
 	}
 

@@ -80,21 +80,27 @@ public class MultiplayerTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	// _a's friends screen, signed in to Facebook as _me, whose friends are _friends.
+	static MenuState Friends(User _a, string _me, params FacebookGraph.User[] _friends)
+	{
+		MenuState m = Menu(_a.objectId);
+		FacebookGraph.users = new List<FacebookGraph.User>(_friends) { new FacebookGraph.User(_me, "Me", true, Array.ConvertAll(_friends, _f => _f.id)) };
+		FacebookSdk.deviceAccount = _me;
+		Assert.True(TestHost.FramesUntil(() => m.Matches != null));
+		Engine.Frames(30);
+		Tap(m.stateAssynchMultiplayer.newFriendsMatchButton);
+		Assert.True(TestHost.FramesUntil(() => Items(m.stateFacebookMultiplayer.scrollList).Length == _friends.Length));
+		return m;
+	}
+
 	[Fact]
 	public void AFriendWithAMatchShowsItOneWithoutTheGameGetsTheInvite()
 	{
 		TestHost.Reset();
-		string me = Guid.NewGuid().ToString("N"), racer = me + "r", stranger = me + "s";
+		string me = Guid.NewGuid().ToString("N"), racer = me + "r";
 		User a = NewUser(), b = NewUser(racer);
 		Match match = Save(a, b, 1, "ghost");
-		MenuState m = Menu(a.objectId);
-		IFacebook.graphURL = FacebookGraph.Start();
-		FacebookGraph.users = new List<FacebookGraph.User> { new FacebookGraph.User(me, "Me", true, racer, stranger), new FacebookGraph.User(racer, "Racer", true), new FacebookGraph.User(stranger, "Stranger", false) };
-		FacebookSdk.deviceAccount = me;
-		Assert.True(TestHost.FramesUntil(() => m.Matches != null));
-		Engine.Frames(30);
-		Tap(m.stateAssynchMultiplayer.newFriendsMatchButton);
-		Assert.True(TestHost.FramesUntil(() => Items(m.stateFacebookMultiplayer.scrollList).Length == 2));
+		MenuState m = Friends(a, me, new FacebookGraph.User(racer, "Racer", true), new FacebookGraph.User(me + "s", "Stranger", false));
 		Assert.Same(m.stateFacebookMultiplayer, m.fsm.GetCurrentState());
 		MultiplayerMenu[] items = Items(m.stateFacebookMultiplayer.scrollList);
 		Assert.Equal(match.objectId, items[0].match.objectId);
@@ -102,6 +108,22 @@ public class MultiplayerTests
 		Assert.Equal("ASSYNCH_INVITE", items[1].playButtonTxt.key);
 		Assert.Equal("ASSYNCH_USER_NOT_REGISTERED", items[1].facebookInfoTxt.key);
 		Assert.Equal(a.objectId, Wait<User>((_ok, _no) => ParseCalls.GetUserWithFacebookId(me, _ok, _no)).objectId);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void ChallengingAFriendWithTheGameCreatesAMatchAndLoadsTheRace()
+	{
+		TestHost.Reset();
+		string me = Guid.NewGuid().ToString("N");
+		User a = NewUser(), b = NewUser(me + "r");
+		MenuState m = Friends(a, me, new FacebookGraph.User(me + "r", "Racer", true));
+		MultiplayerMenu item = Items(m.stateFacebookMultiplayer.scrollList)[0];
+		Assert.Equal("ASSYNCH_CHALLENGE", item.playButtonTxt.key);
+		Tap(item.playButton);
+		Assert.True(TestHost.FramesUntil(() => Array.IndexOf(Blackboard.trackPaths, Application.loadedLevelName) >= 0));
+		Assert.Equal(Blackboard.Instance.assynchMatchInfo.match.objectId, Fetch(b).objectId);
+		Assert.Equal(Blackboard.GameMode.VsAsynch, Blackboard.Instance.raceConfig.gameMode);
 		Assert.Empty(Engine.exceptions);
 	}
 

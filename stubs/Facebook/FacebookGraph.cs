@@ -1,13 +1,13 @@
-// Stand-in for Facebook's Graph API: a small HTTP server on 127.0.0.1 (Start) answering /me, /me/friends, /{id},
-// /{id}/picture and photo uploads (POST /me/photos, multipart "source" and "message") from its own user list, for the
-// tokens it issued to the SDK stand-in. A bad token or id gets the Graph's {"error":{"message","type","code"}} body.
-// Tests may replace users; uploaded photos are kept on the user. Engine.Reset restores the seed users, drops tokens.
+// Stand-in for Facebook's Graph API: a small HTTP server on 127.0.0.1:1338 (Start, called by the SDK stand-in)
+// answering /me, /me/friends, /{id}, /{id}/picture and photo uploads (POST /me/photos, multipart "source" and "message")
+// from its own user list, for the tokens it issued to the SDK stand-in. A bad token or id gets the Graph's
+// {"error":{"message","type","code"}} body. Tests may replace users; uploaded photos are kept on the user.
+// Engine.Reset restores the seed users, drops tokens.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -28,8 +28,7 @@ public static class FacebookGraph
 	public class Photo { public string id, message; public byte[] bytes; }
 
 	public static List<User> users;
-	/// <summary>Port to listen on (0: any free one); read it back after Start.</summary>
-	public static int port;
+	public const int port = 1338;
 	static readonly Dictionary<string, string> s_tokens = new Dictionary<string, string>();
 	static readonly object s_lock = new object();
 	static HttpListener s_listener;
@@ -46,26 +45,18 @@ public static class FacebookGraph
 		}
 	}
 
-	/// <summary>Starts the server once; answers the Graph base address to put in IFacebook.graphURL.</summary>
-	public static string Start()
+	/// <summary>Starts the server once.</summary>
+	public static void Start()
 	{
 		lock (s_lock)
 		{
 			if (s_listener == null)
 			{
-				if (port == 0)
-				{
-					var probe = new TcpListener(IPAddress.Loopback, 0);
-					probe.Start();
-					port = ((IPEndPoint)probe.LocalEndpoint).Port;
-					probe.Stop();
-				}
 				s_listener = new HttpListener();
 				s_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 				s_listener.Start();
 				new Thread(Serve) { IsBackground = true }.Start();
 			}
-			return "http://127.0.0.1:" + port + "/v2.0";
 		}
 	}
 

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook Android SDK as FacebookAndroidImpl reaches it: the session (opened on a later frame for
 // the account signed in on the device, with a token the Graph stand-in issues and kept until closed, as the real
-// SDK caches it) and the web dialogs (kept so a run can read them back).
+// SDK caches it) and the web dialogs (kept so a run can read them back). Its first use starts the Graph stand-in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,7 +12,7 @@ public static class FacebookSdk
 	public static string accessToken;
 	public static readonly List<KeyValuePair<string, Dictionary<string, string>>> dialogs = new List<KeyValuePair<string, Dictionary<string, string>>>();
 
-	static FacebookSdk() { Engine.onReset += () => { deviceAccount = accessToken = null; dialogs.Clear(); }; }
+	static FacebookSdk() { FacebookGraph.Start(); Engine.onReset += () => { deviceAccount = accessToken = null; dialogs.Clear(); }; }
 
 	public static bool IsSessionOpened() { return accessToken != null; }
 

@@ -21,6 +21,7 @@ namespace UnityEngine {
 		static void RegisterDefaults() {
 			devices.Clear();
 			RegisterDevice(LocalNotificationDevice.JavaClass, LocalNotificationDevice.instance);
+			RegisterDevice(PushLaunchDevice.JavaClass, PushLaunchDevice.instance);
 		}
 
 		/// <summary>Host: the device stand-in that answers calls on _className (until Engine.Reset).</summary>
