@@ -493,7 +493,7 @@ public class RaceState : MonoBehaviour
 			RaycastHit hit;
 			if(Physics.Raycast(ray, out hit))
 			{
-				goal.transform.position = ray.GetPoint(hit.distance + 1.0f);
+				goal.transform.position = ray.GetPoint(hit.distance - 1.0f);
 			}
 		}
 		

@@ -206,6 +206,33 @@ public class RaceTests
 		Assert.Empty(Engine.exceptions);
 	}
 
+	[Fact]
+	public void ARaceWheelDraggedRoundByTheFingerSteersTheCar()
+	{
+		TestHost.Reset();
+		RaceState race = RaceScene.NewRace(0, 1);
+		Engine.Frames(200);
+		race.carUser.rigidbody.velocity = race.carUser.transform.forward * 10;
+		Vector3 c = race.display.wheel.transform.position;
+		Camera ui = new GameObject("UICamera").AddComponent<Camera>();
+		ui.transform.position = c - Vector3.forward * 5;
+		ui.gameObject.AddComponent<InputManager>().inputCamera = ui;
+		Func<Vector3, Vector3> screen = p => Vector3.Scale(ui.WorldToViewportPoint(p), new Vector3(Screen.width, Screen.height, 0));
+		WheelCollider front = race.carUser.GetComponent<SimpleCar>().wheelAxis[0].colliders[0];
+
+		// An eighth of a turn clockwise is half of the wheel's lock: half of the car's 45 degrees to the right.
+		Input.mousePosition = screen(c + Vector3.up * 0.4f);
+		Input.SetMouseButton(0, true);
+		Engine.Frame();
+		Input.mousePosition = screen(c + new Vector3(0.3f, 0.3f, 0));
+		Engine.Frames(2);
+		Assert.Equal(22.5f, front.steerAngle, 1);
+		Input.SetMouseButton(0, false);
+		Engine.Frames(2);
+		Assert.Equal(0f, front.steerAngle, 1);
+		Assert.Empty(Engine.exceptions);
+	}
+
 	public static void Tap(BoundingBoxButton _button)
 	{
 		InputManager.TouchDown(_button, Vector3.zero);

@@ -124,23 +124,23 @@ public class VehicleTests
 	}
 
 	[Fact]
-	public void ShadowShrinksWithHeightAndHidesOutOfRange()
+	public void ShadowSitsOnTheGroundUnderTheCarShrinksWithHeightAndHidesOutOfRange()
 	{
 		TestHost.Reset();
+		BoxCollider ground = new GameObject("ground").AddComponent<BoxCollider>();
+		ground.center = Vector3.down * 0.5f;
+		ground.size = new Vector3(100, 1, 100);
 		GameObject go = (GameObject)Object.Instantiate(Resources.Load("Cars/Car"));
-		SimpleCar car = go.GetComponent<SimpleCar>();
-		car.enabled = false; // the host plays the floor ray's part
+		go.transform.position = new Vector3(5, 1, 0);
 		go.SetActive(true);
 		Transform shadow = go.GetComponentInChildren<SimpleCarRaycastShadow>().transform;
-		car.floorHit = new RaycastHit { point = Vector3.zero, normal = Vector3.up, distance = 1.6f };
-		go.transform.position = Vector3.up;
 		Engine.Frames(2);
-		Assert.True(shadow.position == new Vector3(0, 0.05f, 0));
+		Assert.True(shadow.position == new Vector3(5, 0.05f, 0));
 		Assert.Equal(1 - 0.95f / 3, shadow.localScale.x, 4);
-		go.transform.position = Vector3.up * 2;
+		go.transform.position = new Vector3(5, 2, 0);
 		Engine.Frame();
 		Assert.Equal(1 - 1.95f / 3, shadow.localScale.x, 4);
-		car.floorHit = new RaycastHit { distance = 3.1f };
+		go.transform.position = new Vector3(5, 3, 0);
 		Engine.Frame();
 		Assert.True(shadow.localScale == Vector3.zero);
 		Assert.Empty(Engine.exceptions);

@@ -80,11 +80,14 @@ public static class RaceViews
 		display.countdown.gameObject.SetActive(false);
 		
 		GameObject cameraGo = Child(root, "RaceCamera");
+		cameraGo.tag = "MainCamera";
 		cameraGo.AddComponent<Camera>();
 		cameraGo.AddComponent<AudioListener>();
 		display.raceCamera = cameraGo.AddComponent<RaceCamera>();
 		
 		display.wheel = Child(root, "Wheel");
+		display.wheel.AddComponent<BoxCollider>();
+		display.wheel.AddComponent<WheelController.Touch>();
 		display.wheel.SetActive(false);
 		
 		display.assynchMessage = Child(root, "AssynchMessage");
@@ -129,13 +132,19 @@ public static class RaceViews
 		root.SetActive(false);
 		Rigidbody body = root.AddComponent<Rigidbody>();
 		body.mass = 100.0f;
-		root.AddComponent<BoxCollider>();
+		// The body holds the floor ray's origin, 0.6 up, so the ray passes out of it; the wheels are outside it.
+		BoxCollider box = root.AddComponent<BoxCollider>();
+		box.center = new Vector3(0, 0.3f, 0);
+		box.size = new Vector3(0.8f, 1.0f, 2.0f);
 		Child<MeshRenderer>(root, "Body");
 		SimpleCar car = root.AddComponent<SimpleCar>();
 		car.CM = Child(root, "CM").transform;
 		car.CM.localPosition = new Vector3(0, -0.2f, 0);
 		car.topSpeed = 20.0f;
 		car.torqueCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0.2f));
+		car.engineSound = AudioClip.Create("engine", 0, 1, 44100, true, false);
+		car.squidSound = AudioClip.Create("squeal", 0, 1, 44100, true, false);
+		car.hitSounds = new AudioClip[] { AudioClip.Create("hit", 0, 1, 44100, true, false) };
 		
 		string[] axles = { "Front", "Rear" };
 		float[] z = { 0.8f, -0.8f };

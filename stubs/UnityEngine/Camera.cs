@@ -11,19 +11,14 @@ namespace UnityEngine
 		/// <summary>Host side: how many times Render() was called.</summary>
 		public int renderCount;
 
-		/// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
+		/// <summary>The first enabled camera tagged "MainCamera", else null.</summary>
 		public static Camera main
 		{
 			get
 			{
-				Camera first = null;
 				foreach (Camera c in FindObjectsOfType(typeof(Camera)))
-				{
-					if (!c.enabled) continue;
-					if (c.CompareTag("MainCamera")) return c;
-					if (first == null) first = c;
-				}
-				return first;
+					if (c.enabled && c.CompareTag("MainCamera")) return c;
+				return null;
 			}
 		}
 

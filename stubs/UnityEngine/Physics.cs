@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: Physics (not simulated), Rigidbody, colliders, Collision, ContactPoint, RaycastHit.
+// Part of the Unity engine stand-in: Physics (not simulated; Raycast answers from collider bounds), Rigidbody, colliders, Collision, ContactPoint, RaycastHit.
 
 namespace UnityEngine
 {
@@ -6,9 +6,35 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = -5;
 
-		// No world is simulated, so no ray ever hits anything.
-		public static bool Raycast(Vector3 _origin, Vector3 _direction, out RaycastHit _hitInfo, float _distance = Mathf.Infinity, int _layerMask = DefaultRaycastLayers) { _hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray _ray, out RaycastHit _hitInfo, float _distance = Mathf.Infinity, int _layerMask = DefaultRaycastLayers) { _hitInfo = new RaycastHit(); return false; }
+		// Nearest hit on the world bounds of the enabled colliders of active objects in the mask's layers. As in Unity, a
+		// collider the ray starts inside is not hit, nor is a wheel collider.
+		public static bool Raycast(Vector3 _origin, Vector3 _direction, out RaycastHit _hitInfo, float _distance = Mathf.Infinity, int _layerMask = DefaultRaycastLayers)
+		{
+			_hitInfo = new RaycastHit();
+			Vector3 d = _direction.normalized;
+			float[] o = { _origin.x, _origin.y, _origin.z }, v = { d.x, d.y, d.z };
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+			{
+				if (!c.enabled || c is WheelCollider || (_layerMask & 1 << c.gameObject.layer) == 0) continue;
+				Vector3 min = c.bounds.min, max = c.bounds.max;
+				float[] lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
+				float near = float.NegativeInfinity, far = Mathf.Infinity;
+				int axis = 0;
+				for (int i = 0; i < 3; i++)
+				{
+					if (v[i] == 0f) { if (o[i] < lo[i] || o[i] > hi[i]) far = -1f; continue; }
+					float t1 = (lo[i] - o[i]) / v[i], t2 = (hi[i] - o[i]) / v[i];
+					if (Mathf.Min(t1, t2) > near) { near = Mathf.Min(t1, t2); axis = i; }
+					far = Mathf.Min(far, Mathf.Max(t1, t2));
+				}
+				if (near <= 0f || near > far || near > _distance || _hitInfo.collider != null && near >= _hitInfo.distance) continue;
+				float[] n = new float[3];
+				n[axis] = -Mathf.Sign(v[axis]);
+				_hitInfo = new RaycastHit { point = _origin + d * near, normal = new Vector3(n[0], n[1], n[2]), distance = near, collider = c };
+			}
+			return _hitInfo.collider != null;
+		}
+		public static bool Raycast(Ray _ray, out RaycastHit _hitInfo, float _distance = Mathf.Infinity, int _layerMask = DefaultRaycastLayers) { return Raycast(_ray.origin, _ray.direction, out _hitInfo, _distance, _layerMask); }
 
 		// World-space box around a local box (center, size) of a transform, rotation and scale included.
 		internal static Bounds WorldBounds(Transform _t, Vector3 _center, Vector3 _size)
