@@ -182,7 +182,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void PauseStopsTimeAndResumeRestoresIt()
+	public void PauseStopsTimeResumeRestoresItAndRetrySpendsAUnitOnARunningRace()
 	{
 		TestHost.Reset();
 		RaceState race = RaceScene.NewRace(1, 1);
@@ -203,16 +203,8 @@ public class RaceTests
 		Assert.True((listener.position - race.carUser.transform.position).magnitude < 20);
 		Engine.Frame();
 		Assert.NotEqual(time, race.display.hud.timeString);
-		Assert.Empty(Engine.exceptions);
-	}
 
-	[Fact]
-	public void RetryFromPauseSpendsAUnitAndTheReloadedRaceStarts()
-	{
-		TestHost.Reset();
-		RaceState race = RaceScene.NewRace(1, 1);
 		Blackboard board = Blackboard.Instance;
-		Engine.Frames(200);
 		Tap(race.display.hud.pauseButton);
 		Tap(race.statePause.pauseMenu.retryButton);
 		Assert.True(race == null);
