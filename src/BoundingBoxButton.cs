@@ -78,7 +78,12 @@ public class BoundingBoxButton : UIControl
 		
 		MeshFilter[] filters = GetComponentsInChildren<MeshFilter>();
 		foreach(MeshFilter filter in filters)
-			bounds.Encapsulate(filter.mesh.bounds);
+		{
+			// Each mesh's corners are taken into _t's space, so a child offset, turned or scaled is covered.
+			Bounds meshBounds = filter.mesh.bounds;
+			for(int i = 0; i < 8; i++)
+				bounds.Encapsulate(_t.InverseTransformPoint(filter.transform.TransformPoint(meshBounds.min + Vector3.Scale(meshBounds.size, new Vector3(i & 1, (i >> 1) & 1, (i >> 2) & 1)))));
+		}
 		
 		return bounds;
 	}

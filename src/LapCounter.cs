@@ -278,6 +278,7 @@ public class LapCounter : MonoBehaviour {
 
 
 	public void OnDrawGizmos() {
+		if (circuit == null) return;
 
 		foreach (var l in data) {
 

@@ -510,8 +510,7 @@ public class MenuState : MonoBehaviour {
 			nextState = null;
 			pauseMenu.gameObject.SetActive(true);
 			backButton.onTouch += OnButtonTouch;
-			// Subscribed on every Enter and never removed here, so each visit adds another handler
-			// to onPauseAnimFinished.
+			// Subscribed on every Enter and removed once the menu has slid out.
 			pauseMenu.onPauseAnimFinished += OnAnimOutEnd;
 		}
 		
@@ -527,6 +526,7 @@ public class MenuState : MonoBehaviour {
 		}
 		
 		public void OnAnimOutEnd() {
+			pauseMenu.onPauseAnimFinished -= OnAnimOutEnd;
 			pauseMenu.gameObject.SetActive(false);
 			ChangeState(nextState);
 		}
@@ -735,10 +735,10 @@ public class MenuState : MonoBehaviour {
 									{
 										popUp.Dismiss(() => ChangeToState(owner.stateFacebookMultiplayer));
 									},
-									(_s, _c, _msg) => OnRequestFailed(_msg));
+									(_s, _c, _msg) => popUp.Dismiss(() => OnRequestFailed(_msg)));
 							}
 						},
-						(_status, _code, _error) => OnRequestFailed(_error));
+						(_status, _code, _error) => popUp.Dismiss(() => OnRequestFailed(_error)));
 					}
 					else if(Blackboard.Instance.assynchMatchInfo.user.facebookId == loggedInUser.id)
 					{

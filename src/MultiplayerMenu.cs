@@ -70,7 +70,10 @@ public class MultiplayerMenu : MonoBehaviour
                     // Falls back to the plain user name when no social data comes back.
                     opponent.user.GetUserName(delegate(string userName)
                     {
-                        Set(userName, player.score, opponent.score, _match.RaceState == Match.MatchState.AwaitingTurn, string.Empty);
+                        if (localThis != null)
+                        {
+                            Set(userName, player.score, opponent.score, _match.RaceState == Match.MatchState.AwaitingTurn, string.Empty);
+                        }
                     });
                 }
             }

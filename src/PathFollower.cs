@@ -54,7 +54,7 @@ public class PathFollower : MonoBehaviour
         {
             transform.position = hit.point;
         }
-        // If the raycast misses, hit stays default and its normal is zero.
-        transform.rotation = Quaternion.LookRotation(iter.GetTangent(), hit.normal);
+        // If the raycast misses, the world up is used.
+        transform.rotation = Quaternion.LookRotation(iter.GetTangent(), hit.collider != null ? hit.normal : Vector3.up);
     }
 }

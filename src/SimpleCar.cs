@@ -317,8 +317,7 @@ public class SimpleCar : IVehicle {
     }
 
     /// <summary>
-    /// Brakes all wheels at 75% of pushForce, cuts motor torque on the rear and centres the
-    /// steering.
+    /// Brakes all wheels at 75% of pushForce, cuts motor torque and centres the steering.
     /// </summary>
     public override void Stop() {
 
@@ -328,6 +327,7 @@ public class SimpleCar : IVehicle {
         }
 
         foreach (WheelCollider _wheel in wheelAxis[(int)WheelsPosition.Front].colliders) {
+            _wheel.motorTorque = 0;
             _wheel.brakeTorque = pushForce * 0.75f;
             _wheel.steerAngle = 0;
         }

@@ -9,7 +9,7 @@ public class TextureUpdater : MonoBehaviour {
     public Texture GetTexture() {
 
         if (genText == null) {
-            // Created lazily; Refresh before any GetTexture call renders with a null target.
+            // Created lazily, on the first GetTexture or Refresh.
             genText = new RenderTexture(512, 512, 0, RenderTextureFormat.RGB565);
         }
         return genText;
@@ -36,7 +36,7 @@ public class TextureUpdater : MonoBehaviour {
         // The render rig is only active while capturing, so it does not draw in normal frames.
         gameObject.SetActive(true);
 
-        renderCamera.targetTexture = genText;
+        renderCamera.targetTexture = (RenderTexture)GetTexture();
 
         RenderTexture.active = genText;
 

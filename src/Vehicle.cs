@@ -407,7 +407,8 @@ public class Vehicle : IVehicle
 
 				engineSoundSource.pitch = Mathf.Clamp(pitch, minPitch, maxPitch);
 			}
-		} else if (engineSoundSource.clip != engineIdle) {
+		} else if (engineSoundSource.clip != engineIdle && (engineSoundSource.loop || !engineSoundSource.isPlaying)) {
+			// A clip played once, such as the turn-on, is heard to its end before the idle loop.
 			PrepareAudioSource(ref engineSoundSource, true);
 			SoundManager.Instance.Play3DSound(engineIdle, engineSoundSource);
 		}

@@ -32,6 +32,17 @@ public class ButtonTests
 		Assert.Equal(1, touches);
 		Assert.True(go.transform.localScale == Vector3.one);
 		Assert.True(box.size == Vector3.one);
+
+		// Without a collider, one is fitted around the child meshes where they stand.
+		GameObject bare = new GameObject("bare"), mesh = new GameObject("mesh");
+		mesh.transform.parent = bare.transform;
+		mesh.transform.localPosition = new Vector3(4, 0, 0);
+		mesh.transform.localScale = Vector3.one * 2;
+		mesh.AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+		bare.AddComponent<BoundingBoxButton>();
+		Engine.Frame();
+		Assert.True(bare.GetComponent<BoxCollider>().center == new Vector3(2.5f, 0, 0));
+		Assert.True(bare.GetComponent<BoxCollider>().size == new Vector3(5, 2, 2));
 		Assert.Empty(Engine.exceptions);
 	}
 

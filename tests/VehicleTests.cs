@@ -11,7 +11,7 @@ public class VehicleTests
 		return go;
 	}
 
-	// A rear-drive Vehicle at the origin facing +z, each sound slot holding a clip of its name.
+	// A rear-drive Vehicle at the origin facing +z, each sound slot holding a one-second clip of its name.
 	static Vehicle NewVehicle()
 	{
 		GameObject go = new GameObject("car");
@@ -25,7 +25,7 @@ public class VehicleTests
 		v.WheelModelFL = m[0]; v.WheelModelFR = m[1]; v.WheelModelRL = m[2]; v.WheelModelRR = m[3];
 		v.carSpecs = new Vehicle.CarSpecs { WheelDrive = Vehicle.CarSpecs.WheelDriveType.Rear, torqueCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(50, 1)) };
 		v.soundsBank = go.AddComponent<VehicleSoundsBank>();
-		foreach (var f in typeof(VehicleSoundsBank).GetFields()) if (f.FieldType.IsArray) f.SetValue(v.soundsBank, new[] { new AudioClip { name = f.Name } });
+		foreach (var f in typeof(VehicleSoundsBank).GetFields()) if (f.FieldType.IsArray) f.SetValue(v.soundsBank, new[] { AudioClip.Create(f.Name, 44100, 1, 44100, true, false) });
 		Engine.Frames(2);
 		return v;
 	}
@@ -69,6 +69,13 @@ public class VehicleTests
 		Assert.Contains(v.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name == "engineTurnOff");
 		Assert.Equal(150f, v.Wheel_FL.brakeTorque);
 		Assert.Equal(75f, v.Wheel_RL.brakeTorque);
+
+		// Turned on at a standstill, the turn-on clip plays to its end before the idle loop.
+		v.TurnEngine(true);
+		Engine.Frames(30);
+		Assert.Contains(v.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name == "engineTurnOn");
+		Engine.Frames(40);
+		Assert.Contains(v.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name == "engineIdle");
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -111,6 +118,9 @@ public class VehicleTests
 		// On a rise, the AI heading +z: a full left turn is held 45 degrees off it, about 15 from the car's heading.
 		car.Steer(Vector3.left);
 		Assert.Equal(-15f, car.wheelAxis[0].colliders[0].steerAngle, 0);
+		car.Accelerate(1);
+		car.Stop();
+		Assert.Equal(0f, car.wheelAxis[0].colliders[0].motorTorque);
 		car.SendMessage("OnCollisionEnter", new Collision { collider = new GameObject("wall").AddComponent<BoxCollider>() });
 		Assert.Equal(2f, car.secondsToEnableDrivingHelp);
 		for (int i = 0; i < 125; i++)

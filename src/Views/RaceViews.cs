@@ -142,9 +142,9 @@ public static class RaceViews
 		car.CM.localPosition = new Vector3(0, -0.2f, 0);
 		car.topSpeed = 20.0f;
 		car.torqueCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0.2f));
-		car.engineSound = AudioClip.Create("engine", 0, 1, 44100, true, false);
-		car.squidSound = AudioClip.Create("squeal", 0, 1, 44100, true, false);
-		car.hitSounds = new AudioClip[] { AudioClip.Create("hit", 0, 1, 44100, true, false) };
+		car.engineSound = AudioClip.Create("engine", 44100, 1, 44100, true, false);
+		car.squidSound = AudioClip.Create("squeal", 44100, 1, 44100, true, false);
+		car.hitSounds = new AudioClip[] { AudioClip.Create("hit", 44100, 1, 44100, true, false) };
 		
 		string[] axles = { "Front", "Rear" };
 		float[] z = { 0.8f, -0.8f };

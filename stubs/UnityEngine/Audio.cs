@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: AudioSource, AudioClip, AudioListener (no sound is played; each keeps its settings and playing state).
+// Part of the Unity engine stand-in: AudioSource, AudioClip, AudioListener (no sound is played; each keeps its settings and playing state, and a clip that does not loop ends after its length).
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -16,6 +16,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		bool m_playing, m_paused;
+		double m_start;
 		public AudioClip clip;
 		public float pitch = 1f, volume = 1f, minDistance = 1f, maxDistance = 500f, time;
 		public bool loop, playOnAwake = true;
@@ -24,8 +25,8 @@ namespace UnityEngine
 		public AudioClip lastOneShotClip;
 		public int oneShotCount;
 
-		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public void Play() { m_playing = true; m_paused = false; }
+		public bool isPlaying { get { return m_playing && !m_paused && (loop || clip == null || Time.s_realTime - m_start < clip.length); } }
+		public void Play() { m_playing = true; m_paused = false; m_start = Time.s_realTime; }
 		public void Stop() { m_playing = m_paused = false; time = 0f; }
 		public void PlayOneShot(AudioClip _clip) { PlayOneShot(_clip, 1f); }
 		public void PlayOneShot(AudioClip _clip, float _volumeScale) { lastOneShotClip = _clip; oneShotCount++; }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public sealed class Time
 	{
-		internal static double s_time, s_fixedTime;
+		internal static double s_time, s_fixedTime, s_realTime;
 		internal static float s_deltaTime, s_unscaledDeltaTime;
 		internal static bool s_inFixedUpdate;
 		static float s_timeScale = 1f, s_fixedDeltaTime = 0.02f;
@@ -20,13 +20,14 @@ namespace UnityEngine
 		{
 			s_frameCount++;
 			s_unscaledDeltaTime = _dt;
+			s_realTime += _dt;
 			s_deltaTime = _dt * s_timeScale;
 			s_time += s_deltaTime;
 		}
 
 		internal static void Reset()
 		{
-			s_time = s_fixedTime = 0;
+			s_time = s_fixedTime = s_realTime = 0;
 			s_deltaTime = s_unscaledDeltaTime = 0f;
 			s_inFixedUpdate = false;
 			s_timeScale = 1f; s_fixedDeltaTime = 0.02f; s_frameCount = 0;
