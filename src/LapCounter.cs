@@ -151,11 +151,6 @@ public class LapCounter : MonoBehaviour {
 
 		//----------------------------------------------------------------------
 		public float GetRealDistance() {
-			if (currentIdx >= 0)
-				return lapCounter.circuit.GetDistance(currentIdx) + lapCounter.circuit.GetLength(currentIdx) * percent;
-
-
-
 			return lapCounter.circuit.GetDistance(currentIdx) + lapCounter.circuit.GetLength(currentIdx) * percent;
 
 
