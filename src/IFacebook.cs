@@ -144,7 +144,7 @@ public abstract class IFacebook
 			id = (string) objHt["id"];
 			name = (string) objHt["name"];
 			// Only the presence of the key counts, not its value.
-			installed = objHt.ContainsKey("installed")? true : false;
+			installed = objHt.ContainsKey("installed");
 			
 			pictureURL = string.Empty;
 			if(objHt["picture"] != null)

@@ -776,7 +776,7 @@ public class MenuState : MonoBehaviour {
 				(_error) => popUp.Dismiss(() => TRN2Utils.ShowInfoPopUp(_error, () => { })));
 			}
 			else if(_button != null) {
-				Match game = _button.transform.parent.GetComponent<MultiplayerMenu>().match as Match;
+				Match game = _button.transform.parent.GetComponent<MultiplayerMenu>().match;
 				Blackboard.Instance.assynchMatchInfo.match = game;
 				Blackboard.Instance.raceConfig.gameMode = Blackboard.GameMode.VsAsynch;
 				TRN2Utils.LoadNextAssynchMultiplayerScene();
@@ -935,7 +935,7 @@ public class MenuState : MonoBehaviour {
 			else {
 				MultiplayerMenu multiplayerMenuItem = _button.transform.parent.GetComponent<MultiplayerMenu>();
 				if( multiplayerMenuItem.match != null) {
-					Blackboard.Instance.assynchMatchInfo.match = multiplayerMenuItem.match as Match;
+					Blackboard.Instance.assynchMatchInfo.match = multiplayerMenuItem.match;
 					Blackboard.Instance.raceConfig.gameMode = Blackboard.GameMode.VsAsynch;
 					TRN2Utils.LoadNextAssynchMultiplayerScene();
 				} else if ( ! multiplayerMenuItem.facebookData.installed) {
