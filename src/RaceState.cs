@@ -716,8 +716,7 @@ public class RaceState : MonoBehaviour
 				else
 				{
 					carUser = TRN2Utils.CreateSavedCar(scenarioType);
-					Blackboard.RaceConfig.CPUSettings userSettings = new Blackboard.RaceConfig.CPUSettings();
-					userSettings = TRN2Utils.GetCarSpecs(scenarioType, Blackboard.Instance.saveGame.selectedPart.GetParts(scenarioType));
+					Blackboard.RaceConfig.CPUSettings userSettings = TRN2Utils.GetCarSpecs(scenarioType, Blackboard.Instance.saveGame.selectedPart.GetParts(scenarioType));
 					TRN2Utils.SetupCar(carUser.GetComponent<IVehicle>(), scenarioType, userSettings.speed, userSettings.accel, userSettings.stiffness);
 				}
 				SetTransformOnGoalPos(carUser.transform, carPos);
@@ -1600,15 +1599,15 @@ public class RaceState : MonoBehaviour
 		Dictionary<string, int> dic = new Dictionary<string, int>();
 		
 		Type specsType 		= null;
-	    switch((int)scenarioType)
+	    switch(scenarioType)
 	    {
-	        case 0:
+	        case Blackboard.ScenarioType.F1:
 	            specsType = typeof(VehicleSpecs.CarSpecs);
 	        break;
-	        case 1:
+	        case Blackboard.ScenarioType.DIRT:
 	            specsType = typeof(VehicleSpecs.CarSpecs);
 	        break;
-	        case 2:
+	        case Blackboard.ScenarioType.WATER:
 	            specsType = typeof(VehicleSpecs.BoatSpecs);
 	        break;
 	        default:
@@ -1630,8 +1629,7 @@ public class RaceState : MonoBehaviour
         }
 		
 		GameObject car 				= TRN2Utils.CreateCar(scenarioType, dic, true);
-		Blackboard.RaceConfig.CPUSettings cs = new Blackboard.RaceConfig.CPUSettings();
-		cs			= TRN2Utils.GetCarSpecs(scenarioType, dic);
+		Blackboard.RaceConfig.CPUSettings cs = TRN2Utils.GetCarSpecs(scenarioType, dic);
 		
 		TRN2Utils.SetupCar(car.GetComponent<IVehicle>(), scenarioType, cs.speed, cs.accel, cs.stiffness);
 		foreach(GameObject cpuCar in carsCPU)
